@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DealShoesMessage : MonoBehaviour
+{
+    public Transform shoesParent;
+    public Transform doubleParent;
+}
