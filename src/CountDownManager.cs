@@ -96,6 +96,17 @@ public class CountDownManager : MonoSingleton<CountDownManager>
         TimeEnd(down, isExectDownFunction);
     }
 
+    /// <summary>
+    /// 结束所有计时，不执行完成回调
+    /// </summary>
+    public void AllCountEndClear()
+    {
+        for (int i = coutDownList.Count - 1; i >= 0; i--)
+        {
+            TimeEnd(coutDownList[i], false);
+        }
+    }
+
     public CountDown FindCountId(int id)
     {
         for (int i = coutDownList.Count - 1; i >= 0; i--)

@@ -71,7 +71,7 @@ public class FileManager
     private static string GetAssetsPath(string fullPath)
     {
         string dataPath = Application.dataPath.Replace('/', '\\');
-        return fullPath.Replace(dataPath, "Assets");
+        return fullPath.Replace('/', '\\').Replace(dataPath, "Assets").Replace('\\', '/');
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-public class SceneController : MonoSingleton<SceneController>
+public partial class SceneController : MonoSingleton<SceneController>
 {
     //所有的场景
     [Header("需要用到的场景列表")]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cinemachine;
 using PaintIn3D;
-using alvonix.devtool.framework;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using alvonix.devtool.framework;
 using UnityEngine;
 
 /// <summary>
