@@ -64,6 +64,7 @@ public partial class SceneController : MonoSingleton<SceneController>
             currentActiveScene.ExitScene();
         }
         isLoading = true;
+        MonoSingleton<UIManager>.Instance.ShowWindow<LoadingUI>(UIType.loading);
         //加载空场景
         SceneManager.LoadScene(emptySceneName);
         MonoSingleton<ObjectManager>.Instance.ClearAll(true,true,true,true);
@@ -108,6 +109,7 @@ public partial class SceneController : MonoSingleton<SceneController>
         // Until here currentActiveScene still points at the exited scene, so Update keeps calling
         // it during the load.
         currentActiveScene = sceneDic[sceneItem.type];
+        MonoSingleton<UIManager>.Instance.CloseWindow(UIType.loading);
         currentActiveScene.EnterScene();
         isLoading = false;
         operation = null;

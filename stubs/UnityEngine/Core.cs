@@ -40,8 +40,9 @@ namespace UnityEngine
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keep = true;
         }
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
         internal Object CloneAsset()
         {
@@ -309,7 +310,7 @@ namespace UnityEngine
     }
 
     // The host's handle on the engine: frames, reset, and the state that Unity keeps inside.
-    public static class Engine
+    public static partial class Engine
     {
         public const float FrameTime = 1f / 30f;
         internal static bool creatingAsset;
