@@ -663,7 +663,7 @@ namespace UnityEngine.SceneManagement
             internal LoadSceneMode mode;
             internal override void Tick()
             {
-                progress = Mathf.Min(0.9f, progress + 0.3f);
+                progress = Mathf.Min(0.9f, progress + 0.15f);
                 if (progress < 0.9f || !allowSceneActivation) return;
                 active = sceneName;
                 if (mode == LoadSceneMode.Single) Engine.UnloadScene();

@@ -60,10 +60,20 @@ namespace UnityEngine
             return go;
         }
 
+        static HashSet<string> seen = new HashSet<string>();
+        static void LoadReferences(Assembly assembly)
+        {
+            foreach (AssemblyName r in assembly.GetReferencedAssemblies())
+                if (seen.Add(r.Name))
+                    try { LoadReferences(Assembly.Load(r)); } catch (IOException) { }
+        }
+
         static Type FindType(string name)
         {
             if (!types.TryGetValue(name, out Type t))
             {
+                // As Unity loads every script assembly, the assemblies that the loaded ones reference are loaded first.
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().ToArray()) LoadReferences(a);
                 t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types)
                     .FirstOrDefault(x => x.Name == name && !x.IsAbstract && typeof(Component).IsAssignableFrom(x));
                 types[name] = t ?? throw new Exception("Prefab: no component class " + name);
