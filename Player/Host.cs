@@ -48,9 +48,12 @@ public static class Host
         return !Engine.quitRequested;
     }
 
+    // PATH#N presses the N-th of the matching buttons (from 1), as when several share a name.
     public static bool Click(string path)
     {
-        Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.activeInHierarchy && PathOf(b.transform).EndsWith(path));
+        int hash = path.LastIndexOf('#'), n = hash < 0 ? 1 : int.Parse(path.Substring(hash + 1));
+        if (hash >= 0) path = path.Substring(0, hash);
+        Button button = Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy && PathOf(b.transform).EndsWith(path)).Skip(n - 1).FirstOrDefault();
         if (button == null) Console.WriteLine("No active button at " + path);
         else button.onClick.Invoke();
         Engine.Step();

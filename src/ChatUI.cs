@@ -177,6 +177,9 @@ public class ChatUI : Window
         {
             isSelecting = true;
             panel.selectBoard.gameObject.SetActive(true);
+            // A replayed choice that was already answered leaves no listeners behind.
+            panel.select1.onClick.RemoveAllListeners();
+            panel.select2.onClick.RemoveAllListeners();
             if (string.IsNullOrEmpty(item.xuan1))
             {
                 panel.select1.gameObject.SetActive(false);
@@ -187,8 +190,6 @@ public class ChatUI : Window
 
                 panel.select1.GetComponentInChildren<Text>().text = item.xuan1;
 
-                // Listeners stack on every showing; SelectResult removes them all before the next
-                // choice.
                 panel.select1.onClick.AddListener(() => {
                     SelectResult(item.daoxiang1);
                 });
