@@ -13,6 +13,8 @@ public class ClientTest : MonoBehaviour
     private string stringData;
     private Socket socket;
     private bool isSend;
+    public string serverIp = "192.168.0.40";
+    public int serverPort = 8899;
 
     private void Start()
     {
@@ -83,7 +85,7 @@ public class ClientTest : MonoBehaviour
     /// </summary>
     public void Connect()
     {
-        IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse("192.168.0.40"), 8899);
+        IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(serverIp), serverPort);
         socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         try
         {
@@ -95,8 +97,9 @@ public class ClientTest : MonoBehaviour
             Debug.Log(e.ToString());
             return;
         }
-        new Thread(new ThreadStart(ReciveMessage)).Start();
-        new Thread(new ThreadStart(SendMessage)).Start();
+        // IsBackground is the minimal change that keeps these endless loops from holding the program open on quit.
+        new Thread(new ThreadStart(ReciveMessage)) { IsBackground = true }.Start();
+        new Thread(new ThreadStart(SendMessage)) { IsBackground = true }.Start();
         Debug.Log("连接结束");
     }
 

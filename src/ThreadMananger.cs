@@ -110,7 +110,8 @@ public class ThreadManager : MonoSingleton<ThreadManager>
         th.lockObject = obj;
         th.isStopExect = false;
         th.paramaters = items;
-        th.thread = new Thread(th.Run);
+        // Kept here too: the end callback may release the item before Join is reached.
+        Thread thread = th.thread = new Thread(th.Run);
         th.thread.IsBackground = isBackGround;
 
         // Registered before Start so the end callback on the worker can find it.
@@ -121,7 +122,7 @@ public class ThreadManager : MonoSingleton<ThreadManager>
         if (isJoin)
         {
             // Blocks the caller until the loop exits and endFunction has run.
-            th.thread.Join();
+            thread.Join();
         }
     }
     /// <summary>
