@@ -28,10 +28,9 @@ namespace Cinemachine
             return c;
         }
 
-        // A body given in a prefab sits on the same object.
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
         {
-            return m_Body != null && m_Body is T b ? b : GetComponent<T>();
+            return m_Body as T;
         }
     }
 
@@ -46,10 +45,8 @@ namespace Cinemachine
 
     public abstract class CinemachinePathBase : MonoBehaviour
     {
-        public enum PositionUnits { PathUnits, Distance, Normalized }
         public abstract float PathLength { get; }
-        public abstract Vector3 EvaluatePositionAtUnit(float pos, PositionUnits units);
-        internal abstract float MaxPos { get; } // in path units
+        internal abstract Vector3 PointAt(float distance);
     }
 
     // Straight segments between the waypoints.
@@ -59,63 +56,46 @@ namespace Cinemachine
         public struct Waypoint
         {
             public Vector3 position;
-            public float roll;
         }
 
-        public bool m_Looped;
         public Waypoint[] m_Waypoints = new Waypoint[0];
 
-        Vector3 Point(int i) => transform.TransformPoint(m_Waypoints[i % m_Waypoints.Length].position);
-        float Segment(int i) => (Point(i + 1) - Point(i)).magnitude;
-        internal override float MaxPos => m_Waypoints.Length < 2 ? 0 : m_Looped ? m_Waypoints.Length : m_Waypoints.Length - 1;
+        Vector3 Point(int i) => transform.TransformPoint(m_Waypoints[i].position);
 
         public override float PathLength
         {
             get
             {
                 float l = 0;
-                for (int i = 0; i < MaxPos; i++) l += Segment(i);
+                for (int i = 1; i < m_Waypoints.Length; i++) l += (Point(i) - Point(i - 1)).magnitude;
                 return l;
             }
         }
 
-        public override Vector3 EvaluatePositionAtUnit(float pos, PositionUnits units)
+        internal override Vector3 PointAt(float d)
         {
             if (m_Waypoints.Length == 0) return transform.position;
-            int n = (int)MaxPos;
-            if (units != PositionUnits.PathUnits)
+            for (int i = 1; i < m_Waypoints.Length; i++)
             {
-                float d = units == PositionUnits.Normalized ? pos * PathLength : pos;
-                pos = 0;
-                for (int i = 0; i < n; i++)
-                {
-                    float s = Segment(i);
-                    if (d <= s) { pos = i + (s > 0 ? d / s : 0); break; }
-                    d -= s;
-                    pos = i + 1;
-                }
+                float s = (Point(i) - Point(i - 1)).magnitude;
+                if (d <= s) return Vector3.Lerp(Point(i - 1), Point(i), s > 0 ? d / s : 1);
+                d -= s;
             }
-            pos = Mathf.Clamp(pos, 0, n);
-            if (n == 0) return Point(0);
-            int k = Mathf.Min((int)pos, n - 1);
-            return Vector3.Lerp(Point(k), Point(k + 1), pos - k);
+            return Point(m_Waypoints.Length - 1);
         }
     }
 
     public class CinemachineDollyCart : MonoBehaviour
     {
         public CinemachinePathBase m_Path;
-        public CinemachinePathBase.PositionUnits m_PositionUnits = CinemachinePathBase.PositionUnits.Distance;
         public float m_Speed;
-        public float m_Position;
+        public float m_Position; // distance along the path
 
         void Update()
         {
             if (m_Path == null) return;
-            float max = m_PositionUnits == CinemachinePathBase.PositionUnits.Distance ? m_Path.PathLength
-                : m_PositionUnits == CinemachinePathBase.PositionUnits.Normalized ? 1 : m_Path.MaxPos;
-            m_Position = Mathf.Clamp(m_Position + m_Speed * Time.deltaTime, 0, max);
-            transform.position = m_Path.EvaluatePositionAtUnit(m_Position, m_PositionUnits);
+            m_Position = Mathf.Clamp(m_Position + m_Speed * Time.deltaTime, 0, m_Path.PathLength);
+            transform.position = m_Path.PointAt(m_Position);
         }
     }
 

@@ -44,7 +44,8 @@ namespace DG.Tweening
             elapsed += dt;
             if (elapsed < delay) return;
             if (!started) { started = true; begin(); }
-            float k = duration <= 0 ? 1 : Math.Min(1, (elapsed - delay) / duration);
+            // A small tolerance so that float sums of frame times end on the frame that reaches the duration.
+            float k = duration <= 0 ? 1 : Math.Min(1, (elapsed - delay) / duration + 1e-4f);
             apply(k >= 1 ? 1 : Eval(k));
             onUpdate?.Invoke();
             if (k < 1 || killed) return;

@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Cinemachine;
+using UnityEngine;
+using Xunit;
+
+// The camera jobs on a small scene built as GameStart and the stages do; the shoe's CameraRoot is at (0,0,10).
+public class CameraTests
+{
+    const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+    Transform root;
+    PersonFollowCamera follow;
+    DollyCamera dolly;
+    Camera cam;
+
+    public CameraTests()
+    {
+        Engine.Reset();
+        // CountDownManager reads GameStart.Instance: a sleeping one stands in for the start scene.
+        GameObject sleeping = new GameObject("GameStart");
+        sleeping.SetActive(false);
+        typeof(MonoSingleton<GameStart>).GetField("instance", Static).SetValue(null, sleeping.AddComponent<GameStart>());
+        GameObject managers = new GameObject("Managers");
+        foreach (Type t in new[] { typeof(CameraController), typeof(InputController), typeof(CountDownManager), typeof(UIManager), typeof(ProduceController) }) managers.AddComponent(t);
+        GameObject main = new GameObject("Main Camera") { tag = "MainCamera" };
+        cam = main.AddComponent<Camera>();
+        main.AddComponent<CinemachineBrain>();
+        follow = CameraController.Instance.AddFollowCamera(CameraTag.personal, null, 70, 10);
+        dolly = CameraController.Instance.AddDollyCamera(CameraTag.dollyShoes);
+        root = new GameObject("CameraRoot").transform;
+        root.SetParent(new GameObject("Shoe").transform);
+        root.position = V(0, 0, 10);
+        root.eulerAngles = V(30, 0, 0);
+        follow.SetFollow(root);
+        follow.CameraDistance = 10;
+        CameraController.Instance.SetCameraActive(CameraTag.personal);
+        Engine.Step();
+    }
+
+    Vector3 Behind(float pitch, float yaw, float d) => root.position - Quaternion.Euler(pitch, yaw, 0) * Vector3.forward * d;
+
+    static void Near(Vector3 e, Vector3 a, float tolerance = 0.01f) => Assert.True((e - a).magnitude < tolerance, e + " != " + a);
+
+    static void Near(float e, float a) => Assert.Equal(e, a, 2);
+
+    // Frames with the touches held, the stage's CameraChange after each.
+    static void Hold(Action change, int frames, params Touch[] touches)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Input.SetTouches(touches);
+            Engine.Step();
+            change?.Invoke();
+            for (int k = 0; k < touches.Length; k++) touches[k].phase = TouchPhase.Moved;
+        }
+        Input.SetTouches();
+    }
+
+    static Touch At(float x, float y) => new Touch { position = new Vector2(x, y), phase = TouchPhase.Began };
+
+    // Two fingers about the centre whose distance changes by spread pixels a frame.
+    static void Pinch(Action change, float spread, int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Touch a = At(240 - spread * i, 960), b = At(840 + spread * i, 960);
+            if (i > 0) a.phase = b.phase = TouchPhase.Moved;
+            Hold(change, 1, a, b);
+        }
+    }
+
+    static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
+
+    static CinemachineSmoothPath Path(Vector3 at, params Vector3[] points)
+    {
+        CinemachineSmoothPath path = new GameObject("Path").AddComponent<CinemachineSmoothPath>();
+        path.transform.position = at;
+        path.m_Waypoints = Array.ConvertAll(points, p => new CinemachineSmoothPath.Waypoint { position = p });
+        return path;
+    }
+
+    [Fact]
+    public void SetCameraActivePlacesTheMainCameraWhichProjectsOnScreen()
+    {
+        follow.SetFollow(null);
+        Assert.Same(root, follow.virtualCamera.Follow);
+        Near(Behind(30, 0, 10), cam.transform.position);
+        Near(root.forward, cam.transform.forward);
+        Near(V(540, 960, 10), cam.WorldToScreenPoint(root.position));
+        // 60 degrees high over 1080 x 1920.
+        float h = 10 * Mathf.Tan(30 * Mathf.Deg2Rad);
+        Near(V(540, 1920, 10), cam.WorldToScreenPoint(root.position + cam.transform.up * h));
+        Near(root.position + cam.transform.right * h * 0.5625f, cam.ScreenToWorldPoint(V(1080, 960, 10)));
+
+        dolly.SetLookAt(root);
+        CameraController.Instance.SetCameraActive(CameraTag.dollyShoes);
+        Engine.Step();
+        Near(dolly.virtualCamera.transform.position, cam.transform.position);
+        Near((root.position - cam.transform.position).normalized, cam.transform.forward);
+    }
+
+    [Fact]
+    public void PinchZoomsAndStopsAtEachStagesBounds()
+    {
+        var wash = new WashProduce(ProduceType.wash);
+        var buy = new BuyShoesProduce(ProduceType.buy);
+        // 10 units a second, out for fingers together, in for fingers apart.
+        Pinch(wash.CameraChange, -3, 4);
+        Near(11, follow.CameraDistance);
+        Pinch(wash.CameraChange, 10, 7);
+        Near(9, follow.CameraDistance);
+        Pinch(wash.CameraChange, 10, 40);
+        Near(7, follow.CameraDistance);
+        Pinch(buy.CameraChange, 10, 10);
+        Near(6, follow.CameraDistance);
+        Pinch(buy.CameraChange, -3, 90);
+        Near(25, follow.CameraDistance);
+        Engine.Step();
+        Near(25, (cam.transform.position - root.position).magnitude);
+    }
+
+    [Fact]
+    public void HeldTouchTurnsOutsideThe200PixelDeadZoneUpToItsCap()
+    {
+        var wash = new WashProduce(ProduceType.wash);
+        Hold(wash.CameraChange, 30, At(540 + 199, 960));
+        Near(V(30, 0, 0), root.eulerAngles);
+        // 260 px from the centre turns (260 - 200) / 3 = 20 degrees a second away from the touch.
+        Hold(wash.CameraChange, 30, At(540 + 260, 960));
+        Near(340, root.eulerAngles.y);
+        // From 350 px on it turns at the cap of 50.
+        Hold(wash.CameraChange, 30, At(0, 960));
+        Near(30, root.eulerAngles.y);
+        Engine.Step();
+        Near(Behind(30, 30, 10), cam.transform.position);
+    }
+
+    [Fact]
+    public void ClampAngleWrapsYawAndHoldsPitchBetweenTheStageBounds()
+    {
+        MethodInfo clamp = typeof(PersonFollowCamera).GetMethod("ClampAngle", Static);
+        float Clamp(float a, float min, float max) => (float)clamp.Invoke(null, new object[] { a, min, max });
+        const float M = float.MaxValue;
+        Near(10, Clamp(370, -M, M));
+        Near(-10, Clamp(-370, -M, M));
+        Near(70, Clamp(80, 10, 70));
+        Near(10, Clamp(5, 10, 70));
+        // A touch above the centre lifts the pitch up to 70, below it down to 10.
+        var buy = new BuyShoesProduce(ProduceType.buy);
+        Hold(buy.CameraChange, 60, At(540, 1920));
+        Near(70, root.eulerAngles.x);
+        Hold(buy.CameraChange, 60, At(540, 0));
+        Near(10, root.eulerAngles.x);
+        // ResetCinemachineTarget sets the angles; SetIgnoreLayer sets the collision filter.
+        follow.ResetCinemachineTarget(45, 20);
+        Engine.Step();
+        Near(V(20, 45, 0), root.eulerAngles);
+        Near(Behind(20, 45, 10), cam.transform.position);
+        LayerMask Filter() => follow.virtualCamera.GetCinemachineComponent<Cinemachine3rdPersonFollow>().CameraCollisionFilter;
+        follow.SetIgnoreLayer(8, true);
+        Assert.Equal(256, Filter().value);
+        follow.SetIgnoreLayer(8, false);
+        Assert.Equal(0, Filter().value);
+    }
+
+    [Fact]
+    public void CameraAnimationEndsWhereSentAndRunsItsActionOnce()
+    {
+        var wash = new WashProduce(ProduceType.wash);
+        int ends = 0;
+        wash.CameraAnim(new Vector2(20, -90), 12, 1, () => ends++);
+        // Turns are ignored while it runs.
+        Hold(wash.CameraChange, 29, At(0, 960));
+        Assert.Equal(0, ends);
+        Hold(wash.CameraChange, 1);
+        Assert.Equal(1, ends);
+        Engine.Step();
+        Near(Behind(20, 270, 12), cam.transform.position);
+        // The player's turn goes on from where the animation left the camera.
+        Hold(wash.CameraChange, 30, At(1080, 960));
+        Near(V(20, 220, 0), root.eulerAngles);
+        Assert.Equal(1, ends);
+    }
+
+    [Fact]
+    public void NewAnimationKillsTheRunningOne()
+    {
+        var buy = new BuyShoesProduce(ProduceType.buy);
+        int first = 0, second = 0;
+        buy.SendMessage(6, () => first++, new Vector2(20, 90), 12f, 1f, false, true);
+        Assert.True(buy.isAnim);
+        Hold(null, 10);
+        buy.SendMessage(6, () => second++, new Vector2(40, 180), 8f, 1f, false, true);
+        Hold(null, 40);
+        Assert.Equal(0, first);
+        Assert.Equal(1, second);
+        Assert.False(buy.isAnim);
+        Near(Behind(40, 180, 8), cam.transform.position);
+    }
+
+    [Fact]
+    public void ShowTourRidesEachPathInTurnLookingAtItsPointThenRunsTheFinishOnce()
+    {
+        var wash = new WashProduce(ProduceType.wash);
+        var buy = new BuyShoesProduce(ProduceType.buy);
+        foreach (var tour in new Action<List<ShoesEndPath>, Action, int>[] { wash.ShoesShowEnd, buy.ShoesShowEnd })
+        {
+            // 6 units at 6 a second, then 4 at 8 looking at the origin, the second path moved up by 1.
+            var first = Path(Vector3.zero, V(-3, 0, 0), V(-3, 0, 6));
+            var paths = new List<ShoesEndPath>
+            {
+                new ShoesEndPath { path = first, speed = 6, lookPoint = root },
+                new ShoesEndPath { path = Path(Vector3.up, V(3, 0, 0), V(3, 2, 0), V(3, 4, 0)), speed = 8, lookPoint = first.transform },
+            };
+            int finished = 0, end1 = -1, end2 = -1;
+            tour(paths, () => finished++, 0);
+            for (int frame = 0; frame < 300; frame++)
+            {
+                Engine.Step();
+                Vector3 p = cam.transform.position;
+                if (end1 < 0 && (p - V(-3, 0, 6)).magnitude < 1e-3f) end1 = frame;
+                if (end1 >= 0 && end2 < 0 && (p - V(3, 5, 0)).magnitude < 1e-3f) end2 = frame;
+                if (end1 == frame) Near((root.position - p).normalized, cam.transform.forward);
+                if (end2 == frame) Near(-p.normalized, cam.transform.forward);
+                Assert.True(finished == 0 || end2 >= 0);
+            }
+            // 1.25 s wait, 1 s ride, 0.5 s pause, 1.25 s wait, 0.5 s ride.
+            Assert.InRange(end1, 60, 70);
+            Assert.InRange(end2, end1 + 65, end1 + 75);
+            Assert.Equal(1, finished);
+        }
+        Assert.True(buy.isEnd);
+    }
+}
