@@ -72,7 +72,7 @@ public static class Host
             float k = (float)i / n;
             TouchPhase phase = i == 0 ? TouchPhase.Began : i == n ? TouchPhase.Ended : TouchPhase.Moved;
             Vector2 p = Vector2.Lerp(from, to, k);
-            Vector2 half = new Vector2((300 + spread * k) / 2, 0);
+            Vector2 half = new Vector2((600 + spread * k) / 2, 0);
             Input.SetTouches(fingers == 1
                 ? new[] { new Touch { position = p, phase = phase } }
                 : new[] { new Touch { position = centre - half, phase = phase }, new Touch { fingerId = 1, position = centre + half, phase = phase } });

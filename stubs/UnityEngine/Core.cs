@@ -137,7 +137,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public class Component : Object
@@ -166,7 +165,6 @@ namespace UnityEngine
             set { if (m_Enabled == value) return; m_Enabled = value; Engine.Refresh(gameObject, false); }
         }
         internal override bool isEnabled => m_Enabled;
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -179,9 +177,6 @@ namespace UnityEngine
             Engine.Advance(co);
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine co in Engine.coroutines) if (co.owner == this) co.done = true; }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -250,7 +245,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         public void SetAsLastSibling() { if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Insert(0, this); } }
         public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.children.IndexOf(this);
         public Transform Find(string path)
         {
@@ -262,10 +256,8 @@ namespace UnityEngine
             }
             return t;
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
         public Vector3 position
@@ -294,11 +286,8 @@ namespace UnityEngine
             Vector3 local = (Quaternion.Inverse(m_LocalRotation) * ((m_Parent == null ? p : m_Parent.InverseTransformPoint(p)) - m_LocalPosition));
             return new Vector3(Div(local.x, m_LocalScale.x), Div(local.y, m_LocalScale.y), Div(local.z, m_LocalScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position);
         public void LookAt(Transform target) => LookAt(target.position);
-        public void Rotate(Vector3 euler) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(euler);
     }
 
     public sealed class RectTransform : Transform
@@ -552,7 +541,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime => Engine.FrameTime;
-        public static float unscaledDeltaTime => Engine.FrameTime;
         public static float realtimeSinceStartup => time;
         public static int frameCount { get; internal set; }
     }
@@ -561,12 +549,11 @@ namespace UnityEngine
     {
         public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Engine.Log("[Warning] " + message);
         public static void LogError(object message) => Engine.Log("[Error] " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Engine.Log("[Exception] " + e);
+        // Gizmo lines are drawn by no one here.
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Application
@@ -610,7 +597,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
     public enum KeyCode
@@ -635,23 +621,18 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => m_Touches[index];
         public static Vector3 mousePosition => touchCount > 0 ? (Vector3)m_Touches[0].position : lastPosition;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetMouseButton(int button) => touchCount > 0;
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public struct Scene { public string name; }
-
     public static class SceneManager
     {
-        static string active = "";
-        public static Scene GetActiveScene() => new Scene { name = active };
-        public static void LoadScene(string sceneName) { active = sceneName; Engine.UnloadScene(); }
+        public static void LoadScene(string sceneName) => Engine.UnloadScene();
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            SceneLoad op = new SceneLoad { sceneName = sceneName, mode = mode };
+            SceneLoad op = new SceneLoad { mode = mode };
             Engine.operations.Add(op);
             return op;
         }
@@ -659,13 +640,11 @@ namespace UnityEngine.SceneManagement
         // A load takes a few frames; it holds at 0.9 until allowSceneActivation, then the scene changes.
         class SceneLoad : AsyncOperation
         {
-            internal string sceneName;
             internal LoadSceneMode mode;
             internal override void Tick()
             {
                 progress = Mathf.Min(0.9f, progress + 0.15f);
                 if (progress < 0.9f || !allowSceneActivation) return;
-                active = sceneName;
                 if (mode == LoadSceneMode.Single) Engine.UnloadScene();
                 progress = 1;
                 isDone = true;

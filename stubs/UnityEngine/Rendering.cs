@@ -38,7 +38,6 @@ namespace UnityEngine
             textures = new Dictionary<string, Texture>(source.textures);
         }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetColor(string property, Color value) => colors[property] = value;
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
         public void SetTexture(string property, Texture value) => textures[property] = value;
@@ -75,7 +74,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 
         public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
@@ -96,7 +94,6 @@ namespace UnityEngine
             float y = (screen.y / Screen.height * 2 - 1) * screen.z * TanHalf;
             return transform.position + transform.rotation * new Vector3(x, y, screen.z);
         }
-        public Ray ScreenPointToRay(Vector3 screen) => new Ray(transform.position, ScreenToWorldPoint(new Vector3(screen.x, screen.y, 1)) - transform.position);
     }
 
     public abstract class Collider : Behaviour

@@ -12,9 +12,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public int listenerCount => listeners.Count;
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
     }
 }
@@ -52,18 +50,13 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable
+    public class Button : Behaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class Slider : Selectable
+    public class Slider : Behaviour
     {
         public float minValue = 0, maxValue = 1;
         [SerializeField] float m_Value;
