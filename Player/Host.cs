@@ -62,7 +62,7 @@ public static class Host
 
     static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-    // One finger goes from one point to the other, or two fingers about the centre change their distance by spread.
+    // One finger goes from one point to the other, or two fingers about the centre, 380 px apart at first, change their distance by spread.
     static void Touches(int fingers, Vector2 from, Vector2 to, float spread, float seconds)
     {
         int n = Math.Max(1, (int)Math.Ceiling(seconds / Engine.FrameTime - 0.001f));
@@ -72,7 +72,7 @@ public static class Host
             float k = (float)i / n;
             TouchPhase phase = i == 0 ? TouchPhase.Began : i == n ? TouchPhase.Ended : TouchPhase.Moved;
             Vector2 p = Vector2.Lerp(from, to, k);
-            Vector2 half = new Vector2((600 + spread * k) / 2, 0);
+            Vector2 half = new Vector2((380 + spread * k) / 2, 0);
             Input.SetTouches(fingers == 1
                 ? new[] { new Touch { position = p, phase = phase } }
                 : new[] { new Touch { position = centre - half, phase = phase }, new Touch { fingerId = 1, position = centre + half, phase = phase } });
