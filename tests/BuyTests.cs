@@ -135,15 +135,22 @@ public class BuyTests
         Assert.True(On(c.nextBtn));
         Next();
         Faces(15, 0);
+        // Part 2 counts only its own mask: its bar starts empty and fills by painting it.
+        Assert.Equal(0, Ratio("ShangSe/ShoesBoard"));
+        Assert.Equal(0, c.processFill.fillAmount);
+        Assert.False(On(c.nextBtn));
         Host.Click("ColorGrid/Color2");
         Assert.Equal(ColorAt(1), Sphere.Color);
         Assert.Equal(ColorAt(1), GameObject.Find("Bi(Clone)").transform.Find("Bi/Tou").GetComponent<MeshRenderer>().material.GetColor("_Color"));
         Assert.True(On(c.colorGrid.Find("Color2/Select")));
         Assert.False(On(c.colorGrid.Find("Color1/Select")));
+        Paint();
+        Assert.True(Ratio("ShangSe/ShoesBoard") >= 0.8f);
+        Assert.Equal(1, c.processFill.fillAmount);
         // The reset clears the paint and goes back to part 1.
         Host.Click("ColorPanel/ResetBtn");
         Wait("2.5");
-        Assert.Equal(0, Ratio("ShangSe"));
+        Assert.Equal(0, Ratio("ShangSe") + Ratio("ShangSe/ShoesBoard"));
         Assert.Equal(0, c.processFill.fillAmount);
         Assert.Equal(1, Get(Shoes, "currentColorExectIndex"));
         Faces(25, -90);
@@ -170,9 +177,15 @@ public class BuyTests
         Next();
         Near(Root.localPosition, new Vector3(-0.8f, 0.8f, 0));
         Faces(30, 45);
+        // Pattern 2 counts only its own texture: its bar starts empty and fills by painting it.
+        Assert.Equal(0, Ratio("JiGuang/LaserWave"));
+        Assert.Equal(0, c.processFill.fillAmount);
+        Paint();
+        Assert.True(Ratio("JiGuang/LaserWave") >= 0.8f);
+        Assert.Equal(1, c.processFill.fillAmount);
         Host.Click("GraffityPanel/ResetBtn");
         Wait("1.2");
-        Assert.Equal(0, Ratio("JiGuang"));
+        Assert.Equal(0, Ratio("JiGuang") + Ratio("JiGuang/LaserWave"));
         Assert.Equal(0, c.processFill.fillAmount);
         Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
         Faces(30, -45);
@@ -186,6 +199,7 @@ public class BuyTests
         ToLaser();
         Paint();
         Next();
+        Paint();
         Next("0.1");
         Assert.False(Shown("ColorShoesUI(Clone)"));
         Assert.False(Shown("JiGuangBi(Clone)"));

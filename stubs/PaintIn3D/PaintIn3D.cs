@@ -19,16 +19,18 @@ namespace PaintIn3D
         public override string ToString() => index.ToString();
     }
 
-    // Channels and the custom texture are not used: every channel is painted.
+    // Channels are not used: every channel is painted; the custom texture names the region painted.
     [Serializable]
     public struct P3dBlendMode
     {
         [SerializeField] private int index; // 0 alpha blend, 1 subtractive soft, 2 replace custom
         [SerializeField] private Color color;
+        [SerializeField] private Texture texture;
 
+        internal Texture Texture => texture;
         public static P3dBlendMode AlphaBlend(Vector4 channels) => new P3dBlendMode();
         public static P3dBlendMode SubtractiveSoft(Vector4 channels) => new P3dBlendMode { index = 1 };
-        public static P3dBlendMode ReplaceCustom(Color color, Texture texture, Vector4 channels) => new P3dBlendMode { index = 2, color = color };
+        public static P3dBlendMode ReplaceCustom(Color color, Texture texture, Vector4 channels) => new P3dBlendMode { index = 2, color = color, texture = texture };
 
         public Color Apply(Color c, Color p)
         {
@@ -38,6 +40,8 @@ namespace PaintIn3D
         }
     }
 
+    // Masks: one grid per region, keyed by a texture's name ("" = unmasked); paint lands in LocalMaskTexture's region,
+    // else the blend mode texture's, else ""; a counter reads its MaskTexture's region, else ""; Clear() clears all.
     public class P3dPaintableTexture : MonoBehaviour
     {
         internal const int Size = 32;
@@ -45,26 +49,26 @@ namespace PaintIn3D
         [SerializeField] private int group;
         [SerializeField] private Texture localMaskTexture;
         [SerializeField] private Color color;
-        internal Color[] cells;
+        private readonly Dictionary<string, Color[]> regions = new Dictionary<string, Color[]>();
 
         public P3dGroup Group { get => group; set => group = value; }
         public Texture LocalMaskTexture { get => localMaskTexture; set => localMaskTexture = value; }
         public Color Color { get => color; set => color = value; } // the start colour
 
-        internal Color[] Cells
+        internal Color[] Cells => Region(null);
+
+        internal Color[] Region(Texture mask)
         {
-            get
+            string key = mask != null ? mask.name : "";
+            if (!regions.TryGetValue(key, out Color[] cells))
             {
-                if (cells == null)
-                {
-                    cells = new Color[Size * Size];
-                    for (int i = 0; i < cells.Length; i++) cells[i] = color;
-                }
-                return cells;
+                regions[key] = cells = new Color[Size * Size];
+                for (int i = 0; i < cells.Length; i++) cells[i] = color;
             }
+            return cells;
         }
 
-        public void Clear() { cells = null; }
+        public void Clear() { regions.Clear(); }
 
         void OnEnable() { live.Add(this); }
         void OnDisable() { live.Remove(this); }
@@ -80,15 +84,16 @@ namespace PaintIn3D
         public float RatioB => Ratio(2);
         public float RatioA => Ratio(3);
 
-        // Fraction of cells whose channel is at least 0.5; the mask is not used.
+        // Fraction of the mask region's cells whose channel is at least 0.5.
         float Ratio(int channel)
         {
             P3dPaintableTexture t = GetComponentInParent<P3dPaintableTexture>();
             if (t == null) return 0;
+            Color[] cells = t.Region(maskTexture);
             int n = 0;
-            foreach (Color c in t.Cells)
+            foreach (Color c in cells)
                 if ((channel == 0 ? c.r : channel == 1 ? c.g : channel == 2 ? c.b : c.a) >= 0.5f) n++;
-            return (float)n / t.Cells.Length;
+            return (float)n / cells.Length;
         }
     }
 
@@ -117,7 +122,7 @@ namespace PaintIn3D
             foreach (P3dPaintableTexture t in P3dPaintableTexture.live)
             {
                 if (t == null || t.Group != group || !t.gameObject.activeInHierarchy) continue;
-                Color[] cells = t.Cells;
+                Color[] cells = t.Region(t.LocalMaskTexture != null ? t.LocalMaskTexture : blendMode.Texture);
                 for (int j = 0; j < P3dPaintableTexture.Size; j++)
                     for (int i = 0; i < P3dPaintableTexture.Size; i++)
                     {
