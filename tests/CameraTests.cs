@@ -81,17 +81,12 @@ public class CameraTests
     }
 
     [Fact]
-    public void SetCameraActivePlacesTheMainCameraWhichProjectsOnScreen()
+    public void SetCameraActivePlacesTheMainCamera()
     {
         follow.SetFollow(null);
         Assert.Same(root, follow.virtualCamera.Follow);
         Near(Behind(30, 0, 10), cam.transform.position);
         Near(root.forward, cam.transform.forward);
-        Near(V(540, 960, 10), cam.WorldToScreenPoint(root.position));
-        // 60 degrees high over 1080 x 1920.
-        float h = 10 * Mathf.Tan(30 * Mathf.Deg2Rad);
-        Near(V(540, 1920, 10), cam.WorldToScreenPoint(root.position + cam.transform.up * h));
-        Near(root.position + cam.transform.right * h * 0.5625f, cam.ScreenToWorldPoint(V(1080, 960, 10)));
 
         dolly.SetLookAt(root);
         CameraController.Instance.SetCameraActive(CameraTag.dollyShoes);

@@ -41,7 +41,6 @@ namespace UnityEngine
         public void SetColor(string property, Color value) => colors[property] = value;
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
         public void SetTexture(string property, Texture value) => textures[property] = value;
-        public Texture GetTexture(string property) => textures.TryGetValue(property, out Texture t) ? t : null;
     }
 
     public class Renderer : Component
