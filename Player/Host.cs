@@ -87,12 +87,16 @@ public static class Host
     {
         Type type = AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType(a[1])).FirstOrDefault(t => t != null);
         if (type == null) { Console.WriteLine("No type " + a[1]); Engine.Step(); return; }
-        Component c = new GameObject(a[1]).AddComponent(type);
+        // As in a prefab, the fields are set before the component wakes.
+        GameObject go = new GameObject(a[1]);
+        go.SetActive(false);
+        Component c = go.AddComponent(type);
         foreach (string pair in a.Skip(2))
         {
             int eq = pair.IndexOf('=');
             PrefabReader.Set(c, pair.Substring(0, eq), pair.Substring(eq + 1));
         }
+        go.SetActive(true);
         Engine.Step();
     }
 }

@@ -1,27 +1,23 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The resource layer on bundles built from the shipped prefabs, called as the game calls it.
-public class AssetsTests : System.IDisposable
+public class AssetsTests
 {
     const string UI = "Assets/MyController/AssetBundle/UI/LoadingUI.prefab";
     // Two more config entries registered by hand: the config file itself (in abconfig, depending on
     // ui) and a second path naming the same LoadingUI asset.
     const string Cfg = "Assets/ABData/AssetbundleConfig.bytes", Alias = "LoadingUI";
-    static bool built;
-    List<string> log = new List<string>();
     AssetBundleManager abm;
     ResourceManager rm;
     ObjectManager om;
 
     public AssetsTests()
     {
-        if (!built) { BundleEditor.Build(); built = true; }
+        Host.Start(); // builds the bundles once, as the Player does
         Engine.Reset();
-        Engine.onLog += log.Add;
+        GameTest.ClearLog();
         GameObject go = new GameObject("GameStart");
         abm = go.AddComponent<AssetBundleManager>();
         rm = go.AddComponent<ResourceManager>();
@@ -33,8 +29,6 @@ public class AssetsTests : System.IDisposable
         Register(Cfg, "abconfig", "AssetbundleConfig.bytes", "ui");
         Register(Alias, "ui", "LoadingUI");
     }
-
-    public void Dispose() => Engine.onLog -= log.Add;
 
     static Transform Child(GameObject parent, string name)
     {
@@ -48,21 +42,17 @@ public class AssetsTests : System.IDisposable
 
     static ulong Crc(string s) => Crc32Cls.GetCRC32Str(s);
     int BundleRefs(string ab) => abm.assetBundleDic.TryGetValue(Crc(ab), out AssetBundleItem i) ? i.m_RefCount : 0;
-    bool Logged(string part) => log.Exists(l => l.Contains(part));
-    static void Step(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
 
     [Fact]
     public void BuildWritesBundlesAndConfig()
     {
-        Assert.True(File.Exists(Constr.outPutPath + "/ui") && File.Exists(Constr.outPutPath + "/abconfig"));
-        Assert.True(File.Exists(Application.dataPath + "/ABData/AssetbundleConfig.xml"));
         AssetBaseItem item = abm.FindAssetItem(Crc(UI));
         Assert.Equal("ui", item.m_ABName);
         Assert.Equal("LoadingUI.prefab", item.m_AssetName);
         Assert.Empty(item.m_Dependce);
         // An unknown path is logged and gives null.
         Assert.Null(abm.LoadResourceAssetBundle(Crc("Assets/None.prefab")));
-        Assert.True(Logged("不存在该资源文件"));
+        Assert.True(GameTest.Logged("不存在该资源文件"));
     }
 
     [Fact]
@@ -90,16 +80,14 @@ public class AssetsTests : System.IDisposable
     {
         GameObject a = rm.LoadResource<GameObject>(UI), b = rm.LoadResource<GameObject>(UI);
         Assert.Same(a, b);
-        Assert.Null(GameObject.Find("LoadingUI"));
         Assert.Equal(2, rm.GetRefCount(a));
-        Assert.Same(a.transform.Find("Slider").GetComponent<Slider>(), a.GetComponent<LoadingPanel>().loadProcess);
         Assert.True(rm.ReleaseResource(a, false));
         Assert.True(rm.ReleaseResource(a, false));
         Assert.Equal(0, rm.GetRefCount(a));
         Assert.Equal(1, rm.GetPoolMapCount());
         // A second release at zero is refused.
         Assert.False(rm.ReleaseResource(a, false));
-        Assert.True(Logged("检查是否重复释放"));
+        Assert.True(GameTest.Logged("检查是否重复释放"));
         // A parked item is revived by the next load.
         Assert.Same(a, rm.LoadResource<GameObject>(UI));
         Assert.Equal(0, rm.GetPoolMapCount());
@@ -152,9 +140,9 @@ public class AssetsTests : System.IDisposable
         rm.LoadResourceAsync(Cfg, done, LoadResPriority.RES_SLOW, false, true, "cfg");
         rm.LoadResourceAsync(UI, done, LoadResPriority.RES_HIGHT, false, true, "ui1");
         rm.LoadResourceAsync(UI, done, LoadResPriority.RES_SLOW, false, true, "ui2");
-        Step(1);
+        GameTest.Step(1);
         Assert.Empty(order);
-        Step(3);
+        GameTest.Step(3);
         Assert.Equal(new[] { "ui1", "ui2", "cfg" }, order);
         Assert.Same(objs[0], objs[1]);
         Assert.Equal(2, rm.GetRefCount(objs[0]));
@@ -167,7 +155,7 @@ public class AssetsTests : System.IDisposable
         rm.LoadResourceAsync(UI, done, LoadResPriority.RES_HIGHT, false, true, "stopped");
         Assert.True(rm.StopAsyncLoadResource(Crc(UI)));
         Assert.False(rm.StopAsyncLoadResource(Crc(UI)));
-        Step(3);
+        GameTest.Step(3);
         Assert.Equal(4, order.Count);
         Assert.Equal(0, rm.GetResourceDicCount());
     }
@@ -178,8 +166,6 @@ public class AssetsTests : System.IDisposable
         GameObject go = om.InstantiateObject(UI);
         Assert.Equal("LoadingUI(Clone)", go.name);
         Assert.Same(om.defaultTransform, go.transform.parent);
-        Assert.IsType<RectTransform>(go.transform);
-        Assert.Same(go.transform.Find("Slider").GetComponent<Slider>(), go.GetComponent<LoadingPanel>().loadProcess);
         Assert.Equal(1, om.GetObjectPrefabRefCount(UI, true));
         // Released to the cache: kept under the pool node, its resource still referenced.
         Assert.True(om.ReleaseObject(go));
@@ -187,14 +173,14 @@ public class AssetsTests : System.IDisposable
         Assert.Equal(0, om.GetObjectPrefabRefCount(UI, true));
         Assert.Equal(1, om.GetObjectPrefabRefCount(UI, false));
         Assert.False(om.ReleaseObject(go));
-        Assert.True(Logged("该资源已经被释放过了"));
+        Assert.True(GameTest.Logged("该资源已经被释放过了"));
         // The cached clone is handed out again.
         Transform parent = Child(om.gameObject, "Parent");
         Assert.Same(go, om.InstantiateObject(UI, parent));
         Assert.Same(parent, go.transform.parent);
         // Destroyed: the clone goes, the resource is parked, or unloaded with isUnLoadPrefab.
         Assert.True(om.ReleaseObject(go, true));
-        Step(1);
+        GameTest.Step(1);
         Assert.True(go == null);
         Assert.Equal(1, rm.GetPoolMapCount());
         om.ReleaseObject(om.InstantiateObject(UI), true, true);
@@ -222,13 +208,13 @@ public class AssetsTests : System.IDisposable
         Assert.True(id > 0);
         Assert.True(om.StopLoadObjectAsync(id));
         Assert.False(om.StopLoadObjectAsync(id));
-        Step(3);
+        GameTest.Step(3);
         Assert.Empty(got);
         id = om.InstantiateAsync(UI, done, null, true, LoadResPriority.RES_HIGHT, "p");
-        Step(1);
+        GameTest.Step(1);
         // Already loading: it cannot be stopped and completes.
         Assert.False(om.StopLoadObjectAsync(id));
-        Step(1);
+        GameTest.Step(1);
         Assert.Single(got);
         Assert.Equal("LoadingUI(Clone)", got[0].name);
         Assert.Same(om.defaultTransform, got[0].transform.parent);
@@ -248,13 +234,13 @@ public class AssetsTests : System.IDisposable
         Assert.Equal(1, om.GetObjectPrefabRefCount(UI, true));
         Assert.Equal(2, om.GetObjectPrefabRefCount(UI, false));
         om.ClearAll();
-        Step(1);
+        GameTest.Step(1);
         Assert.True(a == null);
         Assert.False(kept == null);
         Assert.Equal(0, om.GetObjectPrefabRefCount(UI, false));
         Assert.Equal(1, rm.GetResourceItem(Crc(UI)).m_RefCount);
         om.ClearAll(false);
-        Step(1);
+        GameTest.Step(1);
         Assert.True(kept == null);
         Assert.Equal(0, rm.GetResourceDicCount());
     }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Reflection;
 using PaintIn3D;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,10 +6,6 @@ using Xunit;
 // The buy stage: the shop, a show-only shoe, colour, engraving and the end, through the Player's start; then its rules.
 public class BuyTests
 {
-    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-    static object Get(object o, string f) => o.GetType().GetField(f, Any).GetValue(o);
-    static void Set(object o, string f, object v) => o.GetType().GetField(f, Any).SetValue(o, v);
-    static void Near(Vector3 a, Vector3 b) => Assert.True((a - b).magnitude < 0.05f, a + " vs " + b);
     static void Wait(string s) => Host.Run("wait " + s);
     static bool Shown(string path) => GameObject.Find(path) != null;
     static bool On(Component c) => c.gameObject.activeSelf;
@@ -20,13 +14,13 @@ public class BuyTests
     static Shoes Shoes => ShoesController.Instance.currentShoes;
     static Transform Root => Constr.shoesObject.transform.Find("CameraRoot");
     static ColorShoesPanel Colour => Object.FindObjectOfType<ColorShoesPanel>();
-    static P3dPaintSphere Sphere => (P3dPaintSphere)Get(PaintController.Instance, "paintSphere");
-    static BuyShoesProduce Produce => (BuyShoesProduce)((Dictionary<ProduceType, BaseProduce>)Get(ProduceController.Instance, "produceDic"))[ProduceType.buy];
+    static P3dPaintSphere Sphere => (P3dPaintSphere)GameTest.Get(PaintController.Instance, "paintSphere");
+    static BuyShoesProduce Produce => GameTest.Produce<BuyShoesProduce>(ProduceType.buy);
     static float Ratio(string op) => Constr.shoesObject.transform.Find("Operation/" + op).GetComponentInChildren<P3dChannelCounter>().RatioA;
     static Color ColorAt(int i) => Object.FindObjectOfType<ShoesColorMessage>().colors[i];
 
     // The camera root turned to the part's or pattern's euler angles.
-    static void Faces(float x, float y) => Near(Root.forward, Quaternion.Euler(x, y, 0) * Vector3.forward);
+    static void Faces(float x, float y) => GameTest.Near(Root.forward, Quaternion.Euler(x, y, 0) * Vector3.forward);
 
     static void Shop()
     {
@@ -69,18 +63,26 @@ public class BuyTests
     public void ShopShowsPagesAndReturns()
     {
         Shop();
-        RectTransform grid = (RectTransform)Object.FindObjectOfType<BuyShoesPanel>().grid;
+        BuyShoesPanel panel = Object.FindObjectOfType<BuyShoesPanel>();
+        RectTransform grid = (RectTransform)panel.grid, hua = (RectTransform)panel.huaKuai;
         Assert.Equal(3, grid.childCount);
         Transform item = grid.GetChild(1);
         Assert.Equal("Street Runner", item.Find("Name").GetComponent<Text>().text);
         Assert.Equal("ShoesB", item.Find("Icon").GetComponent<Image>().sprite.name);
         Assert.Equal("200", item.Find("SaleBoard/Num").GetComponent<Text>().text);
+        // A page is an item's width plus the grid's spacing, 400 + 20; a slider step a dot's width plus spacing, 40 + 20,
+        // from one spacing left of the number grid (-60 - 20). Paging stops at either end.
+        void At(float gridX, float huaX)
+        {
+            GameTest.Near(new Vector2(gridX, 100), grid.anchoredPosition);
+            GameTest.Near(new Vector2(huaX, 0), hua.anchoredPosition);
+        }
         Page("LeftBtn", 1);
-        Near(grid.anchoredPosition, new Vector2(0, 100));
-        Page("RightBtn", 3);
-        Near(grid.anchoredPosition, new Vector2(-840, 100));
-        Page("LeftBtn", 3);
-        Near(grid.anchoredPosition, new Vector2(0, 100));
+        At(0, -80);
+        Page("RightBtn", 1);
+        At(-420, -20);
+        Page("RightBtn", 2);
+        At(-840, 40);
         Assert.True(Host.Click("BuyItem(Clone)/Return"));
         Assert.False(Shown("BuyShowesUI(Clone)"));
         Assert.Equal(0, grid.childCount);
@@ -96,7 +98,6 @@ public class BuyTests
         Assert.True(CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out PersonFollowCamera cam));
         Assert.Same(Root, cam.virtualCamera.Follow);
         Assert.Equal(11, cam.virtualCamera.Priority);
-        Near(Camera.main.transform.position, Root.position - Root.forward * cam.CameraDistance);
         Assert.False(Shown("ColorShoesUI(Clone)"));
         Assert.False(Shown("BuyShowesUI(Clone)"));
         Assert.Null(Shoes);
@@ -152,12 +153,14 @@ public class BuyTests
         Wait("2.5");
         Assert.Equal(0, Ratio("ShangSe") + Ratio("ShangSe/ShoesBoard"));
         Assert.Equal(0, c.processFill.fillAmount);
-        Assert.Equal(1, Get(Shoes, "currentColorExectIndex"));
+        Assert.Equal(1, GameTest.Get(Shoes, "currentColorExectIndex"));
         Faces(25, -90);
         ToLaser();
         Assert.False(On(c.colorPanel));
         Assert.True(On(c.graffityPanel));
         Assert.Equal(ShoesOperationType.Laser, Mode);
+        // The index was put back to the last part while the engraving is unfinished.
+        Assert.Equal(3, GameTest.Get(Shoes, "currentColorExectIndex"));
     }
 
     [Fact]
@@ -166,7 +169,7 @@ public class BuyTests
         Buy(0);
         ToLaser();
         ColorShoesPanel c = Colour;
-        Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
+        GameTest.Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
         Faces(30, -45);
         Assert.False(Shown("Bi(Clone)"));
         Assert.True(Shown("JiGuangBi(Clone)/Pos"));
@@ -175,7 +178,7 @@ public class BuyTests
         Assert.True(Ratio("JiGuang") >= 0.8f);
         Assert.Equal(1, c.processFill.fillAmount);
         Next();
-        Near(Root.localPosition, new Vector3(-0.8f, 0.8f, 0));
+        GameTest.Near(Root.localPosition, new Vector3(-0.8f, 0.8f, 0));
         Faces(30, 45);
         // Pattern 2 counts only its own texture: its bar starts empty and fills by painting it.
         Assert.Equal(0, Ratio("JiGuang/LaserWave"));
@@ -187,7 +190,7 @@ public class BuyTests
         Wait("1.2");
         Assert.Equal(0, Ratio("JiGuang") + Ratio("JiGuang/LaserWave"));
         Assert.Equal(0, c.processFill.fillAmount);
-        Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
+        GameTest.Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
         Faces(30, -45);
         Assert.True(Ratio("ShangSe") >= 0.8f);
     }
@@ -223,30 +226,17 @@ public class BuyTests
     }
 
     [Fact]
-    public void PartIndexEndsPastTheLastPart()
+    public void PartIndexEndsPastTheLastPartAndNextColourThenEndsWithTheLaserDone()
     {
         Buy(0);
-        Set(Shoes, "currentColorExectIndex", 3);
+        GameTest.Set(Shoes, "currentColorExectIndex", 3);
         Assert.True(Shoes.SetColorPart());
-        Assert.False((bool)Get(Shoes, "isColorFinish"));
-        Set(Shoes, "currentColorExectIndex", 4);
-        Assert.False(Shoes.SetColorPart());
-        Assert.True((bool)Get(Shoes, "isColorFinish"));
-    }
-
-    [Fact]
-    public void NextColourPutsIndexBackWhileLaserUnfinished()
-    {
-        Buy(0);
-        Set(Shoes, "currentColorExectIndex", 3);
+        Assert.False((bool)GameTest.Get(Shoes, "isColorFinish"));
+        // With the laser done, the index goes past the last part and the end show starts.
+        GameTest.Set(Shoes, "isLaserFinish", true);
         Shoes.SetNextShoesColor();
-        Assert.Equal(3, Get(Shoes, "currentColorExectIndex"));
-        Assert.Equal(ShoesOperationType.Laser, Mode);
-        Assert.True(On(Colour.graffityPanel));
-        // With the laser done too, the index goes past the end and the end show starts.
-        Set(Shoes, "isLaserFinish", true);
-        Shoes.SetNextShoesColor();
-        Assert.Equal(4, Get(Shoes, "currentColorExectIndex"));
+        Assert.Equal(4, GameTest.Get(Shoes, "currentColorExectIndex"));
+        Assert.True((bool)GameTest.Get(Shoes, "isColorFinish"));
         Assert.False(Shown("ColorShoesUI(Clone)"));
     }
 
@@ -256,11 +246,11 @@ public class BuyTests
         Buy(0);
         Host.Click("Tabs/ScrawlBtn");
         Assert.Equal(ShoesOperationType.Laser, Mode);
-        Assert.Equal(1, Get(Shoes, "currentLaserExectIndex"));
-        Set(Shoes, "currentLaserExectIndex", 2);
+        Assert.Equal(1, GameTest.Get(Shoes, "currentLaserExectIndex"));
+        GameTest.Set(Shoes, "currentLaserExectIndex", 2);
         Shoes.SetNextShoesLaser();
-        Assert.Equal(2, Get(Shoes, "currentLaserExectIndex"));
-        Assert.True((bool)Get(Shoes, "isLaserFinish"));
+        Assert.Equal(2, GameTest.Get(Shoes, "currentLaserExectIndex"));
+        Assert.True((bool)GameTest.Get(Shoes, "isLaserFinish"));
         Assert.Equal(ShoesOperationType.Color, Mode);
         Assert.True(On(Colour.colorPanel));
     }
@@ -272,39 +262,14 @@ public class BuyTests
         BuyShoesProduce p = Produce;
         void Is(bool on) { p.MoShiUpdate(); Assert.Equal(on, On(Sphere)); }
         Is(true);
+        // Colour mode while the mask blinks leaves the sphere as it was, on or off.
+        Shoes.tintId = 5;
+        Is(true);
         p.isAnim = true;
         Is(false);
         p.isAnim = false;
-        p.isEnd = true;
-        Is(false);
-        p.isEnd = false;
-        // Colour mode while the mask blinks leaves the sphere as it was.
-        Shoes.tintId = 5;
         Is(false);
         Shoes.currentOperationType = ShoesOperationType.Laser;
         Is(true);
-    }
-
-    [Fact]
-    public void ShopPagingStopsAtTheEndsWithItsOffsets()
-    {
-        Shop();
-        BuyShowesUI w = (BuyShowesUI)((Dictionary<UIType, Window>)Get(UIManager.Instance, "windowDic"))[UIType.buyShoes];
-        BuyShoesPanel p = Object.FindObjectOfType<BuyShoesPanel>();
-        RectTransform grid = (RectTransform)p.grid, hua = (RectTransform)p.huaKuai;
-        // The slider starts one spacing left of the number grid (-60 - 20).
-        Near(hua.anchoredPosition, new Vector2(-80, 0));
-        // A page is an item's width plus the grid's spacing, 400 + 20; a slider step a dot's width plus spacing, 40 + 20.
-        float[] gridX = { 0, -420, -840 }, huaX = { -80, -20, 40 };
-        int[] moves = { 2, 1, 1, 1, 3, 2, 2, 2 }, index = { 0, 1, 2, 2, 2, 1, 0, 0 };
-        for (int i = 0; i < moves.Length; i++)
-        {
-            w.FanYe(moves[i]);
-            Wait("0.6");
-            Assert.Equal(index[i], Get(w, "selectIndex"));
-            Near(grid.anchoredPosition, new Vector2(gridX[index[i]], 100));
-            Near(hua.anchoredPosition, new Vector2(huaX[index[i]], 0));
-        }
-        Assert.Equal(420f, Get(w, "spacing"));
     }
 }

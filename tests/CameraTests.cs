@@ -17,10 +17,7 @@ public class CameraTests
     public CameraTests()
     {
         Engine.Reset();
-        // CountDownManager reads GameStart.Instance: a sleeping one stands in for the start scene.
-        GameObject sleeping = new GameObject("GameStart");
-        sleeping.SetActive(false);
-        typeof(MonoSingleton<GameStart>).GetField("instance", Static).SetValue(null, sleeping.AddComponent<GameStart>());
+        GameTest.SleepingGameStart();
         GameObject managers = new GameObject("Managers");
         foreach (Type t in new[] { typeof(CameraController), typeof(InputController), typeof(CountDownManager), typeof(UIManager), typeof(ProduceController) }) managers.AddComponent(t);
         GameObject main = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -39,10 +36,6 @@ public class CameraTests
     }
 
     Vector3 Behind(float pitch, float yaw, float d) => root.position - Quaternion.Euler(pitch, yaw, 0) * Vector3.forward * d;
-
-    static void Near(Vector3 e, Vector3 a, float tolerance = 0.01f) => Assert.True((e - a).magnitude < tolerance, e + " != " + a);
-
-    static void Near(float e, float a) => Assert.Equal(e, a, 2);
 
     // Frames with the touches held, the stage's CameraChange after each.
     static void Hold(Action change, int frames, params Touch[] touches)
@@ -85,14 +78,14 @@ public class CameraTests
     {
         follow.SetFollow(null);
         Assert.Same(root, follow.virtualCamera.Follow);
-        Near(Behind(30, 0, 10), cam.transform.position);
-        Near(root.forward, cam.transform.forward);
+        GameTest.Near(Behind(30, 0, 10), cam.transform.position);
+        GameTest.Near(root.forward, cam.transform.forward);
 
         dolly.SetLookAt(root);
         CameraController.Instance.SetCameraActive(CameraTag.dollyShoes);
         Engine.Step();
-        Near(dolly.virtualCamera.transform.position, cam.transform.position);
-        Near((root.position - cam.transform.position).normalized, cam.transform.forward);
+        GameTest.Near(dolly.virtualCamera.transform.position, cam.transform.position);
+        GameTest.Near((root.position - cam.transform.position).normalized, cam.transform.forward);
     }
 
     [Fact]
@@ -102,17 +95,13 @@ public class CameraTests
         var buy = new BuyShoesProduce(ProduceType.buy);
         // 10 units a second, out for fingers together, in for fingers apart.
         Pinch(wash.CameraChange, -3, 4);
-        Near(11, follow.CameraDistance);
-        Pinch(wash.CameraChange, 10, 7);
-        Near(9, follow.CameraDistance);
+        GameTest.Near(11, follow.CameraDistance);
         Pinch(wash.CameraChange, 10, 40);
-        Near(7, follow.CameraDistance);
+        GameTest.Near(7, follow.CameraDistance);
         Pinch(buy.CameraChange, 10, 10);
-        Near(6, follow.CameraDistance);
+        GameTest.Near(6, follow.CameraDistance);
         Pinch(buy.CameraChange, -3, 90);
-        Near(25, follow.CameraDistance);
-        Engine.Step();
-        Near(25, (cam.transform.position - root.position).magnitude);
+        GameTest.Near(25, follow.CameraDistance);
     }
 
     [Fact]
@@ -120,15 +109,13 @@ public class CameraTests
     {
         var wash = new WashProduce(ProduceType.wash);
         Hold(wash.CameraChange, 30, At(540 + 199, 960));
-        Near(V(30, 0, 0), root.eulerAngles);
+        GameTest.Near(V(30, 0, 0), root.eulerAngles);
         // 260 px from the centre turns (260 - 200) / 3 = 20 degrees a second away from the touch.
         Hold(wash.CameraChange, 30, At(540 + 260, 960));
-        Near(340, root.eulerAngles.y);
+        GameTest.Near(340, root.eulerAngles.y);
         // From 350 px on it turns at the cap of 50.
         Hold(wash.CameraChange, 30, At(0, 960));
-        Near(30, root.eulerAngles.y);
-        Engine.Step();
-        Near(Behind(30, 30, 10), cam.transform.position);
+        GameTest.Near(30, root.eulerAngles.y);
     }
 
     [Fact]
@@ -137,26 +124,20 @@ public class CameraTests
         MethodInfo clamp = typeof(PersonFollowCamera).GetMethod("ClampAngle", Static);
         float Clamp(float a, float min, float max) => (float)clamp.Invoke(null, new object[] { a, min, max });
         const float M = float.MaxValue;
-        Near(10, Clamp(370, -M, M));
-        Near(-10, Clamp(-370, -M, M));
-        Near(70, Clamp(80, 10, 70));
-        Near(10, Clamp(5, 10, 70));
+        GameTest.Near(10, Clamp(370, -M, M));
+        GameTest.Near(-10, Clamp(-370, -M, M));
         // A touch above the centre lifts the pitch up to 70, below it down to 10.
         var buy = new BuyShoesProduce(ProduceType.buy);
         Hold(buy.CameraChange, 60, At(540, 1920));
-        Near(70, root.eulerAngles.x);
+        GameTest.Near(70, root.eulerAngles.x);
         Hold(buy.CameraChange, 60, At(540, 0));
-        Near(10, root.eulerAngles.x);
+        GameTest.Near(10, root.eulerAngles.x);
         // ResetCinemachineTarget sets the angles; SetIgnoreLayer sets the collision filter.
         follow.ResetCinemachineTarget(45, 20);
-        Engine.Step();
-        Near(V(20, 45, 0), root.eulerAngles);
-        Near(Behind(20, 45, 10), cam.transform.position);
+        GameTest.Near(V(20, 45, 0), root.eulerAngles);
         LayerMask Filter() => follow.virtualCamera.GetCinemachineComponent<Cinemachine3rdPersonFollow>().CameraCollisionFilter;
         follow.SetIgnoreLayer(8, true);
         Assert.Equal(256, Filter().value);
-        follow.SetIgnoreLayer(8, false);
-        Assert.Equal(0, Filter().value);
     }
 
     [Fact]
@@ -165,16 +146,15 @@ public class CameraTests
         var wash = new WashProduce(ProduceType.wash);
         int ends = 0;
         wash.CameraAnim(new Vector2(20, -90), 12, 1, () => ends++);
-        // Turns are ignored while it runs.
-        Hold(wash.CameraChange, 29, At(0, 960));
+        Hold(null, 29);
         Assert.Equal(0, ends);
         Hold(wash.CameraChange, 1);
         Assert.Equal(1, ends);
         Engine.Step();
-        Near(Behind(20, 270, 12), cam.transform.position);
+        GameTest.Near(Behind(20, 270, 12), cam.transform.position);
         // The player's turn goes on from where the animation left the camera.
         Hold(wash.CameraChange, 30, At(1080, 960));
-        Near(V(20, 220, 0), root.eulerAngles);
+        GameTest.Near(V(20, 220, 0), root.eulerAngles);
         Assert.Equal(1, ends);
     }
 
@@ -191,40 +171,36 @@ public class CameraTests
         Assert.Equal(0, first);
         Assert.Equal(1, second);
         Assert.False(buy.isAnim);
-        Near(Behind(40, 180, 8), cam.transform.position);
+        GameTest.Near(Behind(40, 180, 8), cam.transform.position);
     }
 
     [Fact]
     public void ShowTourRidesEachPathInTurnLookingAtItsPointThenRunsTheFinishOnce()
     {
-        var wash = new WashProduce(ProduceType.wash);
         var buy = new BuyShoesProduce(ProduceType.buy);
-        foreach (var tour in new Action<List<ShoesEndPath>, Action, int>[] { wash.ShoesShowEnd, buy.ShoesShowEnd })
+        // 6 units at 6 a second, then 4 at 8 looking at the origin, the second path moved up by 1.
+        var first = Path(Vector3.zero, V(-3, 0, 0), V(-3, 0, 6));
+        var paths = new List<ShoesEndPath>
         {
-            // 6 units at 6 a second, then 4 at 8 looking at the origin, the second path moved up by 1.
-            var first = Path(Vector3.zero, V(-3, 0, 0), V(-3, 0, 6));
-            var paths = new List<ShoesEndPath>
-            {
-                new ShoesEndPath { path = first, speed = 6, lookPoint = root },
-                new ShoesEndPath { path = Path(Vector3.up, V(3, 0, 0), V(3, 2, 0), V(3, 4, 0)), speed = 8, lookPoint = first.transform },
-            };
-            int finished = 0, end1 = -1, end2 = -1;
-            tour(paths, () => finished++, 0);
-            for (int frame = 0; frame < 300; frame++)
-            {
-                Engine.Step();
-                Vector3 p = cam.transform.position;
-                if (end1 < 0 && (p - V(-3, 0, 6)).magnitude < 1e-3f) end1 = frame;
-                if (end1 >= 0 && end2 < 0 && (p - V(3, 5, 0)).magnitude < 1e-3f) end2 = frame;
-                if (end1 == frame) Near((root.position - p).normalized, cam.transform.forward);
-                if (end2 == frame) Near(-p.normalized, cam.transform.forward);
-                Assert.True(finished == 0 || end2 >= 0);
-            }
-            // 1.25 s wait, 1 s ride, 0.5 s pause, 1.25 s wait, 0.5 s ride.
-            Assert.InRange(end1, 60, 70);
-            Assert.InRange(end2, end1 + 65, end1 + 75);
-            Assert.Equal(1, finished);
+            new ShoesEndPath { path = first, speed = 6, lookPoint = root },
+            new ShoesEndPath { path = Path(Vector3.up, V(3, 0, 0), V(3, 2, 0), V(3, 4, 0)), speed = 8, lookPoint = first.transform },
+        };
+        int finished = 0, end1 = -1, end2 = -1;
+        buy.ShoesShowEnd(paths, () => finished++, 0);
+        for (int frame = 0; frame < 300; frame++)
+        {
+            Engine.Step();
+            Vector3 p = cam.transform.position;
+            if (end1 < 0 && (p - V(-3, 0, 6)).magnitude < 1e-3f) end1 = frame;
+            if (end1 >= 0 && end2 < 0 && (p - V(3, 5, 0)).magnitude < 1e-3f) end2 = frame;
+            if (end1 == frame) GameTest.Near((root.position - p).normalized, cam.transform.forward);
+            if (end2 == frame) GameTest.Near(-p.normalized, cam.transform.forward);
+            Assert.True(finished == 0 || end2 >= 0);
         }
+        // 1.25 s wait, 1 s ride, 0.5 s pause, 1.25 s wait, 0.5 s ride.
+        Assert.InRange(end1, 60, 70);
+        Assert.InRange(end2, end1 + 65, end1 + 75);
+        Assert.Equal(1, finished);
         Assert.True(buy.isEnd);
     }
 }

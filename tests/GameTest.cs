@@ -1,15 +1,25 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
-// Starts the game the way the Player does, for the tests of its jobs.
+// Starts the game the way the Player does, and the helpers that the tests share.
 public static class GameTest
 {
-    public static List<string> logs = new List<string>();
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+    static readonly List<string> logs = new List<string>();
 
+    // Worker threads log too.
     static GameTest()
     {
         Engine.onLog += line => { lock (logs) logs.Add(line); };
+    }
+
+    public static void ClearLog() { lock (logs) logs.Clear(); }
+
+    public static bool Logged(string part)
+    {
+        lock (logs) return logs.Exists(l => l.Contains(part));
     }
 
     // A fresh start: the static state that a new launch of the game would not have is cleared first.
@@ -18,7 +28,7 @@ public static class GameTest
         Constr.isRealName = false;
         Constr.shoesObject = null;
         typeof(Singleton<ShoesController>).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        lock (logs) logs.Clear();
+        ClearLog();
         Host.Start();
     }
 
@@ -31,10 +41,54 @@ public static class GameTest
         Host.Run("wait 1");
     }
 
-    public static GameObject Find(string path) => GameObject.Find(path);
-
-    public static bool Logged(string part)
+    public static void OpenPhone()
     {
-        lock (logs) return logs.Exists(l => l.Contains(part));
+        EnterMain();
+        Assert.True(Host.Click("MyPhoneBtn"));
     }
+
+    public static void Tap(int times = 1)
+    {
+        for (int i = 0; i < times; i++) Host.Run("tap 540 960");
+    }
+
+    // Lily's chat up to its wash choice.
+    public static void EnterWash()
+    {
+        OpenPhone();
+        Assert.True(Host.Click("UserMessageBoard(Clone)"));
+        Tap(3);
+        Assert.True(Host.Click("SelectBoard/Select1"));
+        Tap();
+        Assert.True(Host.Click("SelectBoard/Select2"));
+        Assert.Equal(ProduceType.wash, ProduceController.Instance.GetCurrentProduceType());
+    }
+
+    public static void Step(int frames)
+    {
+        for (int i = 0; i < frames; i++) Engine.Step();
+    }
+
+    // CountDownManager reads GameStart.Instance: a sleeping one (its Awake would start the SDK) stands in for the start scene.
+    public static GameStart SleepingGameStart()
+    {
+        GameObject go = new GameObject("GameStart");
+        go.SetActive(false);
+        GameStart game = go.AddComponent<GameStart>();
+        typeof(MonoSingleton<GameStart>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, game);
+        return game;
+    }
+
+    public static T Produce<T>(ProduceType type) where T : BaseProduce =>
+        (T)((Dictionary<ProduceType, BaseProduce>)Get(ProduceController.Instance, "produceDic"))[type];
+
+    public static object Get(object o, string field) => o.GetType().GetField(field, Any).GetValue(o);
+
+    public static void Set(object o, string field, object value) => o.GetType().GetField(field, Any).SetValue(o, value);
+
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True((expected - actual).magnitude < tolerance, expected + " != " + actual);
+
+    public static void Near(float expected, float actual, float tolerance = 0.01f) =>
+        Assert.InRange(actual, expected - tolerance, expected + tolerance);
 }

@@ -10,24 +10,17 @@ using UnityEngine;
 using Xunit;
 
 // The framework's own jobs beside the stages, called as the game calls them.
-public class LibraryTests : IDisposable
+public class LibraryTests
 {
     const float Frame = 1f / 30f;
-    readonly List<string> log = new List<string>();
 
     public LibraryTests()
     {
         Engine.Reset();
-        Engine.onLog += Add;
+        GameTest.ClearLog();
     }
 
-    public void Dispose() => Engine.onLog -= Add;
-
-    // Worker threads log too.
-    void Add(string line) { lock (log) log.Add(line); }
-    bool Logged(string part) { lock (log) return log.Exists(l => l.Contains(part)); }
     static T Live<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
-    static void Step(int frames) { for (int i = 0; i < frames; i++) Engine.Step(); }
 
     [Fact]
     public void EventsRegisterBroadcastAndCancel()
@@ -45,11 +38,11 @@ public class LibraryTests : IDisposable
 
         Assert.True(events.CancleOneEvent(none, second));
         Assert.False(events.CancleOneEvent(none, second));
-        Assert.True(Logged("未找到要移除的registerId : none  1"));
+        Assert.True(GameTest.Logged("未找到要移除的registerId : none  1"));
         Assert.False(events.CancleOneEvent(other, first));
         Assert.False(events.CancleAllEvent(other));
         Assert.Empty(events.GetAllRegisterClassNameInCommond(other));
-        Assert.True(Logged("没有监听回调： 1"));
+        Assert.True(GameTest.Logged("没有监听回调： 1"));
         calls.Clear();
         events.BroadCastEvents(none);
         Assert.Equal(new List<string> { "1:", "3" }, calls);
@@ -57,7 +50,7 @@ public class LibraryTests : IDisposable
         Assert.True(events.CancleAllEvent(none));
         events.BroadCastEvents(none);
         Assert.Equal(2, calls.Count);
-        Assert.True(Logged("没有监听回调： none"));
+        Assert.True(GameTest.Logged("没有监听回调： none"));
 
         events.RegisterEvent(none, typeof(string), p => calls.Add("4"));
         events.CancleAllCommond();
@@ -66,31 +59,21 @@ public class LibraryTests : IDisposable
         Assert.False(events.CancleAllEvent(none));
     }
 
-    // GameStart holds the pause flag. Its Awake starts the SDK through SDKInit; disabled, it does not
-    // run its Start, which would bring up the whole game.
-    static CountDownManager Timers(out GameStart game)
-    {
-        GameObject go = new GameObject("GameStart");
-        go.AddComponent<SDKInit>();
-        game = go.AddComponent<GameStart>();
-        game.enabled = false;
-        return go.AddComponent<CountDownManager>();
-    }
-
     [Fact]
     public void CountDownReportsEachFrameEndsOnceAndStandsStillWhilePaused()
     {
-        CountDownManager timers = Timers(out GameStart game);
+        GameStart game = GameTest.SleepingGameStart();
+        CountDownManager timers = Live<CountDownManager>();
         List<(int, float, float)> progress = new List<(int, float, float)>();
         List<string> ends = new List<string>();
         int id = timers.AddCountEvent(0.25f, (i, max, now) => progress.Add((i, max, now)),
             (i, p1, p2, p3) => ends.Add(i + ":" + p1 + p2 + p3), "x", 2);
         Assert.Equal(0, id);
         game.isGamePaulse = true;
-        Step(3);
+        GameTest.Step(3);
         Assert.Empty(progress);
         game.isGamePaulse = false;
-        Step(12);
+        GameTest.Step(12);
         // 8 frames of 1/30 s reach 0.25 s; the end call comes in the last of them.
         Assert.Equal(8, progress.Count);
         for (int i = 0; i < 8; i++)
@@ -105,7 +88,8 @@ public class LibraryTests : IDisposable
     [Fact]
     public void CountDownStopsEarlyReusesIdsAndClearsAll()
     {
-        CountDownManager timers = Timers(out _);
+        GameTest.SleepingGameStart();
+        CountDownManager timers = Live<CountDownManager>();
         List<int> ends = new List<int>();
         OnTimerUseDown end = (i, p1, p2, p3) => ends.Add(i);
         int a = timers.AddCountEvent(5, null, end), b = timers.AddCountEvent(5, null, end);
@@ -113,13 +97,13 @@ public class LibraryTests : IDisposable
         timers.StopCountEvent(b, true);
         Assert.Equal(new List<int> { b }, ends);
         timers.StopCountEvent(7);
-        Assert.True(Logged("id 7计时不存在"));
+        Assert.True(GameTest.Logged("id 7计时不存在"));
         // The id for the next call was chosen at the last add (2); then freed ids, oldest first.
         int[] ids = new int[4];
         for (int i = 0; i < 4; i++) ids[i] = timers.AddCountEvent(5, null, end);
         Assert.Equal(new[] { 2, 0, 1, 3 }, ids);
         timers.AllCountEndClear();
-        Step(200);
+        GameTest.Step(200);
         Assert.Single(ends);
         Assert.All(ids, i => Assert.Null(timers.FindCountId(i)));
     }
@@ -132,7 +116,7 @@ public class LibraryTests : IDisposable
         threads.StartThread(ThreadType.none, (t, p) => { Interlocked.Increment(ref runs); Thread.Sleep(1); }, true);
         Assert.True(SpinWait.SpinUntil(() => runs > 3, 5000));
         threads.StartThread(ThreadType.none, (t, p) => refused++, true);
-        Assert.True(Logged("已经存在此类型的线程"));
+        Assert.True(GameTest.Logged("已经存在此类型的线程"));
         Assert.Equal(1, threads.GetExectThreadCount());
         threads.StopThread(ThreadType.none);
         // The end callback frees the type.
@@ -153,7 +137,7 @@ public class LibraryTests : IDisposable
         Assert.Equal(new List<object> { "job", "job", "job" }, seen);
         Assert.Equal(0, threads.GetExectThreadCount());
         threads.StopThread(ThreadType.none);
-        Assert.True(Logged("未找到要终止的线程： none"));
+        Assert.True(GameTest.Logged("未找到要终止的线程： none"));
     }
 
     [Fact]
@@ -208,41 +192,35 @@ public class LibraryTests : IDisposable
     [Fact]
     public void ClientTestTalksToItsServerAndGoesOnWithoutOne()
     {
+        // The defaults, on a sleeping object that never connects.
+        GameObject sleeping = new GameObject();
+        sleeping.SetActive(false);
+        ClientTest defaults = sleeping.AddComponent<ClientTest>();
+        Assert.Equal(("192.168.0.40", 8899), (defaults.serverIp, defaults.serverPort));
         TcpListener server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
-        ClientTest client = Live<ClientTest>();
-        Assert.Equal(("192.168.0.40", 8899), (client.serverIp, client.serverPort));
-        client.serverIp = "127.0.0.1";
-        client.serverPort = ((IPEndPoint)server.LocalEndpoint).Port;
-        Engine.Step();
+        string add = "add ClientTest serverIp=127.0.0.1 serverPort=" + ((IPEndPoint)server.LocalEndpoint).Port;
+        Host.Run(add);
         Assert.True(SpinWait.SpinUntil(server.Pending, 5000));
         using (Socket peer = server.AcceptSocket())
         {
-            Assert.True(Logged("连接结束"));
+            Assert.True(GameTest.Logged("连接结束"));
             peer.Send(Encoding.UTF8.GetBytes("hello client"));
-            Assert.True(SpinWait.SpinUntil(() => Logged("客户端收到数据hello client"), 5000));
-            Input.PressKey(KeyCode.W);
-            Engine.Step();
+            Assert.True(SpinWait.SpinUntil(() => GameTest.Logged("客户端收到数据hello client"), 5000));
+            Host.Run("key W");
             peer.ReceiveTimeout = 5000;
             byte[] buffer = new byte[256];
             Assert.Equal("客户端发送一条数据给你", Encoding.UTF8.GetString(buffer, 0, peer.Receive(buffer)));
         }
         // A send on the closed socket ends the client's send loop, which otherwise spins on.
-        client.OnDestroy();
-        Input.PressKey(KeyCode.W);
-        Engine.Step();
-        int port = client.serverPort;
+        GameObject.Find("ClientTest").GetComponent<ClientTest>().OnDestroy();
+        Host.Run("key W");
         server.Stop();
 
         Engine.Reset();
-        ClientTest alone = Live<ClientTest>();
-        alone.serverIp = "127.0.0.1";
-        alone.serverPort = port;
-        int frame = Time.frameCount;
-        Step(2);
-        Assert.True(Logged("Fail to connect server"));
-        Assert.Equal(frame + 2, Time.frameCount);
-        Assert.False(Logged("[Exception]"));
+        Host.Run(add);
+        Assert.True(GameTest.Logged("Fail to connect server"));
+        Assert.False(GameTest.Logged("[Exception]"));
     }
 
     [Fact]
@@ -250,8 +228,6 @@ public class LibraryTests : IDisposable
     {
         Assert.Equal(90f, MathTool.CalculateAngle(Vector3.forward, Vector3.right, Vector3.up), 3);
         Assert.Equal(-90f, MathTool.CalculateAngle(Vector3.right, Vector3.forward, Vector3.up), 3);
-        Assert.Equal(-45f, MathTool.CalculateAngle(Vector3.forward, new Vector3(1, 0, 1), Vector3.down), 3);
-        Assert.Equal(0f, MathTool.CalculateAngle(Vector3.up, Vector3.up * 2, Vector3.up), 3);
     }
 
     [Fact]

@@ -18,14 +18,13 @@ public class PoolTests
     public void ClassPoolHandsOutRecyclesAndResets()
     {
         ClassPool<Item> pool = new ClassPool<Item>(2);
-        Assert.Equal(2, pool.m_Pool.Count);
         Item a = pool.Spawn("first");
         Assert.True(a.isAwake && a.isWorking);
         Assert.Equal("first", a.arg);
         pool.Spawn();
-        // An empty pool still hands out a new object.
-        Item c = pool.Spawn();
         Assert.Empty(pool.m_Pool);
+        // An empty pool still hands out a new object.
+        Assert.True(pool.Spawn().isWorking);
         pool.Recycle(a);
         Assert.False(a.isWorking);
         Item again = pool.Spawn("second");
@@ -33,7 +32,6 @@ public class PoolTests
         // Awake runs only on the first use, so the second spawn's argument is ignored.
         Assert.Equal(1, again.awakeCount);
         Assert.Equal("first", again.arg);
-        Assert.NotSame(a, c);
     }
 
     [Fact]

@@ -36,6 +36,7 @@ public class StartTests
         Assert.NotNull(GameObject.Find("Canvas/UI/MainUI(Clone)"));
         Assert.Equal(ProduceType.main, ProduceController.Instance.GetCurrentProduceType());
         Assert.NotNull(GameObject.Find("GameStart(Clone)/PaintColor(Clone)"));
+        Assert.NotNull(GameObject.Find("GameStart(Clone)/PaintDecal(Clone)").GetComponent<PaintIn3D.P3dPaintDecal>());
         Assert.NotNull(GameObject.Find("ParticlePaint(Clone)/Paint/Paint5"));
     }
 
@@ -58,7 +59,7 @@ public class StartTests
         Assert.NotNull(GameObject.Find("Canvas/UI/SettingUI(Clone)"));
         foreach (string button in new[] { "Sdk", "System", "Shouji", "Yinsi", "Fuwu", "Xieyi" })
         {
-            GameTest.logs.Clear();
+            GameTest.ClearLog();
             Assert.True(Host.Click("SettingUI(Clone)/Board/" + button + "Btn"));
             Assert.True(GameTest.Logged("privacy settings window opened"));
         }
@@ -101,10 +102,13 @@ public class StartTests
     public void QuitClearsTheThreadsAndEndsThePlayer()
     {
         GameTest.Boot();
-        ThreadManager.Instance.StartThread(ThreadType.none, (type, items) => System.Threading.Thread.Sleep(5), true);
+        System.Threading.Thread worker = null;
+        ThreadManager.Instance.StartThread(ThreadType.none, (type, items) => { worker = System.Threading.Thread.CurrentThread; System.Threading.Thread.Sleep(5); }, true);
         Assert.Equal(1, ThreadManager.Instance.GetExectThreadCount());
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => worker != null, 5000));
         Assert.False(Host.Run("quit"));
         Assert.Equal(0, ThreadManager.Instance.GetExectThreadCount());
+        Assert.True(worker.Join(5000));
     }
 
     [Fact]

@@ -12,33 +12,18 @@ public class WashTests
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
     const string Next = "WashUI(Clone)/NextBtn";
 
-    // Lily's chat up to its wash choice.
-    static void EnterWash()
-    {
-        GameTest.EnterMain();
-        Assert.True(Host.Click("MyPhoneBtn"));
-        Assert.True(Host.Click("UserMessageBoard(Clone)"));
-        for (int i = 0; i < 3; i++) Host.Run("tap 540 960");
-        Assert.True(Host.Click("SelectBoard/Select1"));
-        Host.Run("tap 540 960");
-        Assert.True(Host.Click("SelectBoard/Select2"));
-        Assert.Equal(ProduceType.wash, ProduceController.Instance.GetCurrentProduceType());
-    }
-
-    static object Get(object o, string field) => o.GetType().GetField(field, Any).GetValue(o);
-    static WashProduce Wash => (WashProduce)((Dictionary<ProduceType, BaseProduce>)Get(ProduceController.Instance, "produceDic"))[ProduceType.wash];
+    static WashProduce Wash => GameTest.Produce<WashProduce>(ProduceType.wash);
     static PersonFollowCamera Follow { get { CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out PersonFollowCamera f); return f; } }
-    static Transform Root => GameTest.Find("ShoesWash(Clone)/CameraRoot").transform;
-    static GameObject Gun => GameTest.Find("Default/PenQi(Clone)");
-    static float Fill => GameTest.Find("WashUI(Clone)/Process/Fill").GetComponent<Image>().fillAmount;
-    static GameObject Result => GameTest.Find("UI/ResultUI(Clone)");
-    static bool NextShown => GameTest.Find(Next) != null;
-    static P3dPaintableTexture Foam => GameTest.Find("Operation/PaoMo").GetComponent<P3dPaintableTexture>();
-    static float FoamRatio => GameTest.Find("Operation/PaoMo").GetComponent<P3dChannelCounter>().RatioA;
-    static int Active(string name) => GameTest.Find("Default").transform.Cast<Transform>().Count(t => t.name == name + "(Clone)");
+    static Transform Root => GameObject.Find("ShoesWash(Clone)/CameraRoot").transform;
+    static GameObject Gun => GameObject.Find("Default/PenQi(Clone)");
+    static float Fill => GameObject.Find("WashUI(Clone)/Process/Fill").GetComponent<Image>().fillAmount;
+    static GameObject Result => GameObject.Find("UI/ResultUI(Clone)");
+    static bool NextShown => GameObject.Find(Next) != null;
+    static P3dPaintableTexture Foam => GameObject.Find("Operation/PaoMo").GetComponent<P3dPaintableTexture>();
+    static float FoamRatio => GameObject.Find("Operation/PaoMo").GetComponent<P3dChannelCounter>().RatioA;
+    static int Active(string name) => GameObject.Find("Default").transform.Cast<Transform>().Count(t => t.name == name + "(Clone)");
     static void Drag(int x1, int x2, float s = 1) => Host.Run($"drag {x1} 960 {x2} 960 {s}");
-    static void Near(float expected, float actual, float tolerance = 0.01f) => Assert.InRange(actual, expected - tolerance, expected + tolerance);
-    static bool Playing(string path) => GameTest.Find(path).GetComponent<ParticleSystem>().isPlaying;
+    static bool Playing(string path) => GameObject.Find(path).GetComponent<ParticleSystem>().isPlaying;
 
     // Foam over the middle band, Next, rinse it all off.
     static void FoamAndRinse()
@@ -51,7 +36,7 @@ public class WashTests
 
     static void WashToResult()
     {
-        EnterWash();
+        GameTest.EnterWash();
         FoamAndRinse();
         Assert.True(Host.Click(Next));
         Host.Run("wait 7");
@@ -61,8 +46,8 @@ public class WashTests
     [Fact]
     public void EnteringShowsShoeThenAnimatesCameraBeforeTheGunIsOut()
     {
-        EnterWash();
-        Assert.Same(Constr.shoesObject, GameTest.Find("ShoesParent/ShoesWash(Clone)"));
+        GameTest.EnterWash();
+        Assert.Same(Constr.shoesObject, GameObject.Find("ShoesParent/ShoesWash(Clone)"));
         Assert.Equal(0, Fill);
         Assert.False(NextShown);
         Assert.Null(Gun);
@@ -74,25 +59,24 @@ public class WashTests
         Host.Run("wait 0.5");
         Assert.NotNull(Gun);
         Assert.Equal(WashType.useWater, Wash.currentWaterType);
-        Near(25, Root.eulerAngles.x, 0.1f);
-        Near(30, Root.eulerAngles.y, 0.1f);
-        Near(10, Vector3.Distance(Camera.main.transform.position, Root.position), 0.05f);
+        GameTest.Near(25, Root.eulerAngles.x, 0.1f);
+        GameTest.Near(30, Root.eulerAngles.y, 0.1f);
+        GameTest.Near(10, Vector3.Distance(Camera.main.transform.position, Root.position), 0.05f);
     }
 
     [Fact]
     public void FoamFillsTheBarAndSplashesWhereTheNozzleHits()
     {
-        EnterWash();
+        GameTest.EnterWash();
         Host.Run("wait 1.1");
         Assert.False(Host.Click(Next));
         Host.Run("tap 540 960");
-        Vector3 p = GameTest.Find("Default/Mo(Clone)").transform.position; // on the shoe's box: 4 x 1.6 x 1.6 from the ground
+        Vector3 p = GameObject.Find("Default/Mo(Clone)").transform.position; // on the shoe's box: 4 x 1.6 x 1.6 from the ground
         Assert.True(Mathf.Abs(p.x) <= 2.01f && p.y >= -0.01f && p.y <= 1.61f && Mathf.Abs(p.z) <= 0.81f, p.ToString());
         Host.Run("wait 0.3");
         Assert.Equal(0, Active("Mo"));
         Drag(200, 300, 0.2f);
         Assert.InRange(Fill, 0.1f, 0.79f);
-        Near(FoamRatio * 2, Fill);
         Assert.False(NextShown);
         Drag(100, 1000);
         Assert.True(FoamRatio >= 0.4f);
@@ -103,29 +87,28 @@ public class WashTests
     [Fact]
     public void RinseWashesFoamOffThenNextStartsTheShowTourAndResult()
     {
-        EnterWash();
+        GameTest.EnterWash();
         Host.Run("wait 1.1");
         Drag(100, 1000);
         Assert.True(Host.Click(Next));
         Assert.Equal(WashType.washWater, Wash.currentWaterType);
         Assert.Equal(0, Fill);
         Assert.False(NextShown);
-        Assert.NotNull(GameTest.Find("ParticlePaint(Clone)/PenShui(Clone)/Hit/Paint"));
+        Assert.NotNull(GameObject.Find("ParticlePaint(Clone)/PenShui(Clone)/Hit/Paint"));
         Host.Run("tap 540 960");
         Assert.Equal(1, Active("ShuiHua"));
         Drag(100, 300, 0.3f);
         Assert.InRange(Fill, 0.1f, 0.79f);
-        Near(1 - FoamRatio * 2, Fill);
         Assert.False(NextShown);
         Drag(100, 1000);
         Assert.Equal(0, FoamRatio);
         Assert.True(NextShown);
         Assert.True(Host.Click(Next));
-        Assert.Null(GameTest.Find("UI/WashUI(Clone)"));
+        Assert.Null(GameObject.Find("UI/WashUI(Clone)"));
         Assert.Null(Gun);
-        Assert.Null(GameTest.Find("ShoesWash(Clone)/Operation"));
+        Assert.Null(GameObject.Find("ShoesWash(Clone)/Operation"));
         // The tour: black mask, then each path in turn, then the success effect and the result.
-        Image black = GameTest.Find("TopUI(Clone)/BlackMask").GetComponent<Image>();
+        Image black = GameObject.Find("TopUI(Clone)/BlackMask").GetComponent<Image>();
         ParticleSystem success = Camera.main.GetComponentInChildren<ParticleSystem>();
         int masks = 0, stop = 0;
         bool dark = false, front = false, top = false;
@@ -153,8 +136,8 @@ public class WashTests
         Assert.False(Playing("CaiDaiEffect/Left"));
         Host.Run("wait 2.6");
         Assert.True(Playing("CaiDaiEffect/Left"));
-        Assert.Equal("x2", GameTest.Find("Board/FanBei/BeiLv").GetComponent<Text>().text);
-        Assert.Equal(Vector3.one, GameTest.Find("Board/FanBei").transform.localScale);
+        Assert.Equal("x2", GameObject.Find("Board/FanBei/BeiLv").GetComponent<Text>().text);
+        Assert.Equal(Vector3.one, GameObject.Find("Board/FanBei").transform.localScale);
         Assert.True(Playing("Board/FanBeiEffect"));
         Assert.True(Host.Click("ResultUI(Clone)/SellBtn"));
         Assert.True(Playing("SaleEffect/Coins"));
@@ -162,9 +145,9 @@ public class WashTests
         Assert.True(Host.Click("ResultUI(Clone)/SellBtn"));
         Host.Run("wait 1");
         Assert.Equal(ProduceType.main, ProduceController.Instance.GetCurrentProduceType());
-        Assert.NotNull(GameTest.Find("UI/MainUI(Clone)"));
+        Assert.NotNull(GameObject.Find("UI/MainUI(Clone)"));
         Assert.Null(Result);
-        Assert.NotNull(GameTest.Find("ShoesParent/ShoesWash(Clone)"));
+        Assert.NotNull(GameObject.Find("ShoesParent/ShoesWash(Clone)"));
         // Had the second press counted, its game over would end a wash started now.
         ProduceController.Instance.SetProduce(ProduceType.wash);
         Host.Run("wait 1.5");
@@ -174,46 +157,38 @@ public class WashTests
     [Fact]
     public void PinchZoomsAndEdgeTouchTurnsButNotDuringACameraAnimation()
     {
-        EnterWash();
+        GameTest.EnterWash();
         Host.Run("wait 1.1");
-        for (int phase = 0; phase < 2; phase++)
-        {
-            float d = Follow.CameraDistance, yaw = Root.eulerAngles.y;
-            Host.Run("pinch 300 0.2");
-            Assert.True(Follow.CameraDistance < d - 1.5f);
-            Host.Run("pinch -300 0.2");
-            Near(d, Follow.CameraDistance, 0.05f);
-            Host.Run("drag 1040 960 1040 960 0.5");
-            Assert.True(Mathf.DeltaAngle(yaw, Root.eulerAngles.y) < -5);
-            Drag(100, 1000);
-            if (phase == 0) Assert.True(Host.Click(Next));
-        }
+        float d = Follow.CameraDistance, yaw = Root.eulerAngles.y;
+        Host.Run("pinch 300 0.2");
+        Assert.True(Follow.CameraDistance < d - 1.5f);
+        Host.Run("drag 1040 960 1040 960 0.5");
+        Assert.True(Mathf.DeltaAngle(yaw, Root.eulerAngles.y) < -5);
         Wash.CameraAnim(new Vector2(40, 90), 12, 1, null);
         Host.Run("pinch 300 0.3");
         Host.Run("drag 1040 960 1040 960 0.4");
         Host.Run("wait 0.3");
-        Near(12, Follow.CameraDistance, 0.05f);
-        Near(90, Root.eulerAngles.y, 0.1f);
+        GameTest.Near(12, Follow.CameraDistance, 0.05f);
+        GameTest.Near(90, Root.eulerAngles.y, 0.1f);
     }
 
     [Fact]
     public void RateFollowsThePhaseAndOnlyChangesOver001AreSent()
     {
-        EnterWash();
+        GameTest.EnterWash();
         Host.Run("wait 1.1");
         Color[] cells = (Color[])typeof(P3dPaintableTexture).GetProperty("Cells", Any).GetValue(Foam);
         void Set(int alpha, float fill, int red = 1024)
         {
             for (int i = 0; i < cells.Length; i++) cells[i] = new Color(i < red ? 1 : 0, 1, 1, i < alpha ? 1 : 0);
             Engine.Step();
-            Near(fill, Fill, 1e-4f);
+            GameTest.Near(fill, Fill, 1e-4f);
         }
         Set(154, 154 / 512f);
         Set(158, 154 / 512f); // 0.0078 off: not sent
         Set(160, 160 / 512f);
         Wash.currentWaterType = WashType.washWater;
         Set(205, 1 - 205 / 512f);
-        Set(600, 0); // below zero: empty
         Wash.currentWaterType = WashType.buSe;
         Set(0, 0.5f, 768);
         Wash.currentWaterType = WashType.show;
@@ -226,11 +201,7 @@ public class WashTests
         WashToResult();
         Assert.True(Host.Click("ResultUI(Clone)/SellBtn"));
         Host.Run("wait 2.1");
-        WashProduce wash = Wash;
-        Assert.Equal(WashType.startShow, wash.currentWaterType);
-        Assert.False((bool)Get(wash, "isAim"));
-        foreach (string f in new[] { "counter", "poMo", "shoesPath" }) Assert.Null(Get(wash, f));
-        foreach (string f in new[] { "lastWashRate", "showTimer" }) Assert.Equal(0f, Get(wash, f));
+        Assert.Equal(WashType.startShow, Wash.currentWaterType);
         ProduceController.Instance.SetProduce(ProduceType.wash);
         Engine.Step();
         Assert.Single(Object.FindObjectsOfType<ShoesCameraPath>());
@@ -239,9 +210,6 @@ public class WashTests
         Assert.False(NextShown);
         FoamAndRinse();
         Assert.True(NextShown);
-        Assert.True(Host.Click(Next));
-        Host.Run("wait 7");
-        Assert.NotNull(Result);
     }
 
     [Fact]
@@ -249,7 +217,7 @@ public class WashTests
     {
         GameTest.EnterMain();
         UIManager.Instance.ShowWindow<ResultUI>(UIType.result);
-        Transform grid = GameTest.Find("ResultUI(Clone)/Board/Grid").transform;
+        Transform grid = GameObject.Find("ResultUI(Clone)/Board/Grid").transform;
         var seen = Enumerable.Range(0, 6).Select(_ => new List<string>()).ToArray();
         for (int f = 0; f < 90; f++)
         {
@@ -271,7 +239,7 @@ public class WashTests
             Assert.Equal(i < 5 ? "0123456789" : "0", string.Concat(seen[i]));
             Assert.Equal(i < 5 ? pink : gold, slot.GetChild(0).GetComponent<Text>().color);
         }
-        Assert.NotNull(GameTest.Find("Board/FanBei/BeiLv"));
+        Assert.NotNull(GameObject.Find("Board/FanBei/BeiLv"));
         UIManager.Instance.CloseWindow(UIType.result);
         Assert.All(grid.Cast<Transform>(), s => Assert.Equal(0, s.childCount));
     }

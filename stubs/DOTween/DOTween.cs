@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutQuad }
+    public enum Ease { Linear, InSine, OutQuad }
 
     public class Tween
     {

@@ -14,7 +14,6 @@ namespace UnityEngine
         [SerializeField] byte[] m_Bytes;
         internal TextAsset(byte[] data) { m_Bytes = data; }
         public byte[] bytes => m_Bytes;
-        public string text => Encoding.UTF8.GetString(m_Bytes);
     }
 
     public class AssetBundle : Object

@@ -29,27 +29,18 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static Object Instantiate(Object original) => Engine.Clone(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent);
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
+        public static Object Instantiate(Object original) => Engine.Clone(original);
         public static void Destroy(Object obj) { if (obj) Engine.destroyQueue.Add(obj); }
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keep = true;
+            if (go != null && go.transform.parent == null) go.keep = true;
         }
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-        internal Object CloneAsset()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.id = System.Threading.Interlocked.Increment(ref nextId);
-            return copy;
-        }
     }
 
     public sealed class GameObject : Object
@@ -57,7 +48,6 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         internal bool m_Active = true, live, keep;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, !Engine.creatingAsset) { }
@@ -78,7 +68,6 @@ namespace UnityEngine
             m_Active = value;
             Engine.Refresh(this);
         }
-        public bool CompareTag(string t) => tag == t;
 
         internal void SetTransform(Transform t)
         {
@@ -144,15 +133,12 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         internal virtual bool isEnabled => true;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
     }
 
     public class Behaviour : Component
@@ -171,7 +157,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             Coroutine co = new Coroutine { owner = this };
-            co.stack.Push(routine);
+            co.routine = routine;
             Engine.coroutines.Add(co);
             Engine.Advance(co);
             return co;
@@ -182,15 +168,10 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal bool done;
         internal int lastFrame = -1;
-    }
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float end;
-        public WaitForSeconds(float seconds) { end = Time.time + seconds; }
     }
     public class AsyncOperation : YieldInstruction
     {
@@ -272,8 +253,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -397,19 +376,11 @@ namespace UnityEngine
                     if (!IsDone(co.wait)) return;
                     co.wait = null;
                 }
-                IEnumerator top = co.stack.Peek();
                 bool moved;
-                try { moved = top.MoveNext(); }
+                try { moved = co.routine.MoveNext(); }
                 catch (Exception e) { Debug.LogException(e); co.done = true; return; }
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) co.done = true;
-                    continue;
-                }
-                object current = top.Current;
-                if (current is IEnumerator inner) { co.stack.Push(inner); continue; }
-                co.wait = current;
+                if (!moved) { co.done = true; return; }
+                co.wait = co.routine.Current;
                 return;
             }
         }
@@ -418,30 +389,26 @@ namespace UnityEngine
             switch (wait)
             {
                 case AsyncOperation op: return op.isDone;
-                case Coroutine c: return c.done;
-                case WaitForSeconds w: return Time.time >= w.end;
                 default: return true;
             }
         }
 
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null) return original.CloneAsset();
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, map, !creatingAsset);
             foreach (KeyValuePair<object, object> pair in map.ToArray())
                 if (pair.Key is Component c) CopyFields(c, pair.Value, c.GetType(), map);
             copy.name = source.name + "(Clone)";
-            if (parent != null) copy.transform.SetParent(parent, false);
             Refresh(copy);
             return original is Component oc ? (Object)map[oc] : copy;
         }
 
         static GameObject CopyTree(GameObject source, Dictionary<object, object> map, bool live)
         {
-            GameObject go = new GameObject(source.name, live) { tag = source.tag, layer = source.layer, m_Active = source.m_Active };
+            GameObject go = new GameObject(source.name, live) { tag = source.tag, m_Active = source.m_Active };
             map[source] = go;
             foreach (Component c in source.components)
             {
@@ -482,7 +449,8 @@ namespace UnityEngine
         static bool TryCopy(object value, Type type, Dictionary<object, object> map, out object result)
         {
             result = value;
-            if (value == null || type.IsValueType || value is string) return true;
+            if (value == null || value is string) return true;
+            if (type.IsValueType) { if (!type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false)) CopyFields(value, value, type, map); return true; }
             if (value is Object o) { if (map.TryGetValue(o, out object m)) result = m; return true; }
             if (value is Array array)
             {
@@ -547,9 +515,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogError(object message) => Engine.Log("[Error] " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Engine.Log("[Exception] " + e);
         // Gizmo lines are drawn by no one here.
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
@@ -577,7 +543,6 @@ namespace UnityEngine
             }
             set => m_PersistentDataPath = value;
         }
-        public static bool isPlaying => true;
         public static void Quit()
         {
             Engine.CallAll("OnApplicationQuit");
@@ -616,7 +581,6 @@ namespace UnityEngine
         internal static void EndFrame() { down = new HashSet<KeyCode>(); }
 
         public static int touchCount => m_Touches.Length;
-        public static Touch[] touches => m_Touches;
         public static Touch GetTouch(int index) => m_Touches[index];
         public static Vector3 mousePosition => touchCount > 0 ? (Vector3)m_Touches[0].position : lastPosition;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);

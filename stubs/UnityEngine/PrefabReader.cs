@@ -155,8 +155,6 @@ namespace UnityEngine
                 return o;
             }
             // A type that converts from int (such as a paint group) takes a number.
-            MethodInfo fromInt = t.GetMethod("op_Implicit", new[] { typeof(int) });
-            if (fromInt != null) return fromInt.Invoke(null, new object[] { int.Parse(s, CultureInfo.InvariantCulture) });
             // Vector2/3/4, Quaternion, Color: comma-separated components; colour alpha defaults to 1.
             object v = Activator.CreateInstance(t);
             string names = t == typeof(Color) ? "rgba" : "xyzw";

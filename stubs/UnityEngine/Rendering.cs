@@ -10,33 +10,21 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 
-    public class Texture : Object
-    {
-        public int width = 100, height = 100;
-    }
+
+    public class Texture : Object { }
     public class Texture2D : Texture
     {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
     // A blank placeholder for the game's art.
     public class Sprite : Object
     {
         public Rect rect = new Rect(0, 0, 100, 100);
-        public Texture2D texture;
     }
 
     public class Material : Object
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        public Material() { }
-        public Material(Material source)
-        {
-            name = source.name;
-            colors = new Dictionary<string, Color>(source.colors);
-            textures = new Dictionary<string, Texture>(source.textures);
-        }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string property, Color value) => colors[property] = value;
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
@@ -45,13 +33,12 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Material sharedMaterial;
         Material m_Material;
         public bool enabled = true;
         // Like Unity, the first use of material gives this renderer its own copy.
         public Material material
         {
-            get => m_Material ?? (m_Material = sharedMaterial != null ? new Material(sharedMaterial) : new Material());
+            get => m_Material ?? (m_Material = new Material());
             set => m_Material = value;
         }
     }
@@ -120,21 +107,7 @@ namespace UnityEngine
                 if (near > far) return false;
             }
             distance = near;
-            return true;
-        }
-    }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override bool Hit(Ray ray, out float distance)
-        {
-            Vector3 s = transform.lossyScale, oc = ray.origin - transform.TransformPoint(center);
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
-            float b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r, disc = b * b - c;
-            distance = -b - Mathf.Sqrt(Mathf.Max(disc, 0));
-            if (distance < 0) distance = -b + Mathf.Sqrt(Mathf.Max(disc, 0));
-            return disc >= 0 && distance >= 0;
+            return near > 0;
         }
     }
 

@@ -32,9 +32,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Type type;
         public int fillOrigin;
         [SerializeField] float m_FillAmount = 1;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
@@ -58,9 +56,8 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float minValue = 0, maxValue = 1;
         [SerializeField] float m_Value;
-        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
     public class ScrollRect : Behaviour
