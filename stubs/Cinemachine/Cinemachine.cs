@@ -106,7 +106,7 @@ namespace Cinemachine
         {
             CinemachineVirtualCameraBase best = null;
             foreach (CinemachineVirtualCameraBase c in CinemachineVirtualCameraBase.live)
-                if (c != null && c.enabled && c.gameObject.activeInHierarchy && (best == null || c.Priority >= best.Priority))
+                if (best == null || c.Priority >= best.Priority)
                     best = c;
             if (best == null) return;
             Vector3 pos = best.transform.position;

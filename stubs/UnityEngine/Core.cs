@@ -50,12 +50,11 @@ namespace UnityEngine
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, !Engine.creatingAsset) { }
-        internal GameObject(string name, bool live)
+        public GameObject(string name)
         {
             this.name = name;
             AddComponent(typeof(Transform));
-            if (live) { this.live = true; Engine.objects.Add(this); }
+            if (!Engine.creatingAsset) { live = true; Engine.objects.Add(this); }
         }
 
         public Transform transform => (Transform)components[0];
@@ -309,7 +308,6 @@ namespace UnityEngine
             foreach (Component c in list) if (Runnable(c) && c.started) Call(c, "LateUpdate");
             foreach (Object o in destroyQueue.ToArray()) DestroyNow(o);
             destroyQueue.Clear();
-            Input.EndFrame();
         }
 
         public static void Reset()
@@ -323,7 +321,7 @@ namespace UnityEngine
             quitRequested = false;
         }
 
-        static List<Component> Live() => objects.Where(g => g.live && !g.destroyed).SelectMany(g => g.components).ToList();
+        static List<Component> Live() => objects.SelectMany(g => g.components).ToList();
         static bool Runnable(Component c) => !c.destroyed && c.awoken && c.isEnabled && c.gameObject.activeInHierarchy;
 
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -341,7 +339,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        public static void CallAll(string name)
+        internal static void CallAll(string name)
         {
             foreach (Component c in Live()) if (c.awoken) Call(c, name);
         }
@@ -398,7 +396,7 @@ namespace UnityEngine
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject copy = CopyTree(source, map, !creatingAsset);
+            GameObject copy = CopyTree(source, map);
             foreach (KeyValuePair<object, object> pair in map.ToArray())
                 if (pair.Key is Component c) CopyFields(c, pair.Value, c.GetType(), map);
             copy.name = source.name + "(Clone)";
@@ -406,9 +404,9 @@ namespace UnityEngine
             return original is Component oc ? (Object)map[oc] : copy;
         }
 
-        static GameObject CopyTree(GameObject source, Dictionary<object, object> map, bool live)
+        static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            GameObject go = new GameObject(source.name, live) { tag = source.tag, m_Active = source.m_Active };
+            GameObject go = new GameObject(source.name) { tag = source.tag, m_Active = source.m_Active };
             map[source] = go;
             foreach (Component c in source.components)
             {
@@ -428,7 +426,7 @@ namespace UnityEngine
             }
             foreach (Transform child in source.transform.children)
             {
-                CopyTree(child.gameObject, map, live).transform.SetParentRaw(go.transform);
+                CopyTree(child.gameObject, map).transform.SetParentRaw(go.transform);
             }
             return go;
         }
@@ -576,9 +574,8 @@ namespace UnityEngine
         static Vector3 lastPosition;
         // Host side: the touches that hold from the next frame on, and a key down for the next frame.
         public static void SetTouches(params Touch[] touches) { m_Touches = touches; if (touches.Length > 0) lastPosition = touches[0].position; }
-        public static void PressKey(KeyCode key) { lock (pending) pending.Add(key); }
-        internal static void BeginFrame() { lock (pending) { down = new HashSet<KeyCode>(pending); pending.Clear(); } }
-        internal static void EndFrame() { down = new HashSet<KeyCode>(); }
+        public static void PressKey(KeyCode key) => pending.Add(key);
+        internal static void BeginFrame() { down = pending; pending = new HashSet<KeyCode>(); }
 
         public static int touchCount => m_Touches.Length;
         public static Touch GetTouch(int index) => m_Touches[index];
