@@ -151,6 +151,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
             }
         }
         UnLoadAssetBundle(item.m_ABName);
+        item.m_AssetBundle = null;
 
     }
     // 释放资源包

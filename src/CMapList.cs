@@ -17,7 +17,7 @@ public class CMapList<T> where T : class, new()
     /// <summary>
     /// 插入到头部，已存在则移到头部
     /// </summary>
-    public void InsertToHead(T t, string content = "")
+    public void InsertToHead(T t, string content)
     {
         DoubleLinkedListNode<T> node = null;
         if (findMap.TryGetValue(t, out node))

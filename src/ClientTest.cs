@@ -97,7 +97,7 @@ public class ClientTest : MonoBehaviour
             Debug.Log(e.ToString());
             return;
         }
-        // IsBackground is the minimal change that keeps these endless loops from holding the program open on quit.
+        // Background threads, so these endless loops do not keep the program alive on quit.
         new Thread(new ThreadStart(ReciveMessage)) { IsBackground = true }.Start();
         new Thread(new ThreadStart(SendMessage)) { IsBackground = true }.Start();
         Debug.Log("连接结束");

@@ -26,6 +26,7 @@ public class MainUI : Window
         base.OnShow(items);
         // Showing the main window always closes the loading window.
         UIManager.Instance.CloseWindow(UIType.start);
+        isSetChat = false;
     }
     public void ShowPhones()
     {
@@ -38,7 +39,7 @@ public class MainUI : Window
             ProduceController.Instance.SetProduce(ProduceType.main);
         }
         // Each press flips between the chat and main produce, so the phone button acts as a
-        // toggle; the flag starts false, so the first press opens chat.
+        // toggle; showing the main window clears the flag, so the first press after it opens chat.
         isSetChat = !isSetChat;
     }
     public void ShowBuyShoes()

@@ -309,10 +309,9 @@ public class ResourceManager : MonoSingleton<ResourceManager>
                     itemLoadList.RemoveAt(0);
 
                     UnityEngine.Object obj = null;
-                    AssetBaseItem baseItem = null;
-                    if (obj == null)
+                    AssetBaseItem baseItem = MonoSingleton<AssetBundleManager>.Instance.LoadResourceAssetBundle(itemLoadPar.m_Crc);
+                    if (obj == null && baseItem != null)
                     {
-                        baseItem = MonoSingleton<AssetBundleManager>.Instance.LoadResourceAssetBundle(itemLoadPar.m_Crc);
                         //依赖加载完毕后，当前加载项开始异步获取资源
                         AssetBundleRequest resRequest = null;
                         if (itemLoadPar.m_Sprite)

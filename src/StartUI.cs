@@ -83,7 +83,7 @@ public class StartUI : Window
         // The threshold matches the one in OnUpdate that swaps the bar for the start text.
         if (panel.fillImage.fillAmount > 0.95f)
         {
-            SceneController.Instance.LoadSceneAsync<MainScene>(SceneType.main);
+            SceneController.Instance.LoadSceneAsync<MainScene>(SceneType.main, UnityEngine.SceneManagement.LoadSceneMode.Single);
             isExect = false;
         }
 

@@ -158,6 +158,14 @@ public class AssetsTests
         GameTest.Step(3);
         Assert.Equal(4, order.Count);
         Assert.Equal(0, rm.GetResourceDicCount());
+        // A path that no bundle holds calls back with null, and the queue goes on.
+        rm.LoadResourceAsync("Assets/None.prefab", done, LoadResPriority.RES_HIGHT, false, true, "none");
+        rm.LoadResourceAsync(UI, done, LoadResPriority.RES_SLOW, false, true, "after");
+        GameTest.Step(3);
+        Assert.Equal(new[] { "none", "after" }, order.GetRange(4, 2));
+        Assert.Null(objs[4]);
+        Assert.NotNull(objs[5]);
+        Assert.True(GameTest.Logged("无法获取到异步加载数据"));
     }
 
     [Fact]
@@ -186,6 +194,14 @@ public class AssetsTests
         om.ReleaseObject(om.InstantiateObject(UI), true, true);
         Assert.Equal(0, rm.GetResourceDicCount());
         Assert.Empty(abm.assetBundleDic);
+        // A load after a release that unloaded its asset counts on the bundle again.
+        const string Num = "Assets/MyController/AssetBundle/UIPrefab/Num.prefab", Talk = "Assets/MyController/AssetBundle/UIPrefab/TalkMe.prefab";
+        GameObject talk = om.InstantiateObject(Talk);
+        om.ReleaseObject(om.InstantiateObject(Num), true, true);
+        om.InstantiateObject(Num);
+        Assert.Equal(2, BundleRefs("uiprefab"));
+        om.ReleaseObject(talk, true, true);
+        Assert.Equal("Num(Clone)", om.InstantiateObject(Num).name);
     }
 
     [Fact]

@@ -59,6 +59,25 @@ public class BuyTests
         for (int i = 0; i < 3; i++) { Paint(); Next(); }
     }
 
+    // A later part or pattern counts only its own mask: its bar starts empty and fills by painting it.
+    static void PaintsItsOwnMask(string op)
+    {
+        Assert.Equal(0, Ratio(op));
+        Assert.Equal(0, Colour.processFill.fillAmount);
+        Paint();
+        Assert.True(Ratio(op) >= 0.8f);
+        Assert.Equal(1, Colour.processFill.fillAmount);
+    }
+
+    // The reset clears the paint of both and empties the bar.
+    static void ResetClears(string panel, string wait, string first, string second)
+    {
+        Host.Click(panel + "/ResetBtn");
+        Wait(wait);
+        Assert.Equal(0, Ratio(first) + Ratio(second));
+        Assert.Equal(0, Colour.processFill.fillAmount);
+    }
+
     [Fact]
     public void ShopShowsPagesAndReturns()
     {
@@ -136,23 +155,15 @@ public class BuyTests
         Assert.True(On(c.nextBtn));
         Next();
         Faces(15, 0);
-        // Part 2 counts only its own mask: its bar starts empty and fills by painting it.
-        Assert.Equal(0, Ratio("ShangSe/ShoesBoard"));
-        Assert.Equal(0, c.processFill.fillAmount);
         Assert.False(On(c.nextBtn));
         Host.Click("ColorGrid/Color2");
         Assert.Equal(ColorAt(1), Sphere.Color);
         Assert.Equal(ColorAt(1), GameObject.Find("Bi(Clone)").transform.Find("Bi/Tou").GetComponent<MeshRenderer>().material.GetColor("_Color"));
         Assert.True(On(c.colorGrid.Find("Color2/Select")));
         Assert.False(On(c.colorGrid.Find("Color1/Select")));
-        Paint();
-        Assert.True(Ratio("ShangSe/ShoesBoard") >= 0.8f);
-        Assert.Equal(1, c.processFill.fillAmount);
-        // The reset clears the paint and goes back to part 1.
-        Host.Click("ColorPanel/ResetBtn");
-        Wait("2.5");
-        Assert.Equal(0, Ratio("ShangSe") + Ratio("ShangSe/ShoesBoard"));
-        Assert.Equal(0, c.processFill.fillAmount);
+        PaintsItsOwnMask("ShangSe/ShoesBoard");
+        // The reset goes back to part 1.
+        ResetClears("ColorPanel", "2.5", "ShangSe", "ShangSe/ShoesBoard");
         Assert.Equal(1, GameTest.Get(Shoes, "currentColorExectIndex"));
         Faces(25, -90);
         ToLaser();
@@ -180,16 +191,8 @@ public class BuyTests
         Next();
         GameTest.Near(Root.localPosition, new Vector3(-0.8f, 0.8f, 0));
         Faces(30, 45);
-        // Pattern 2 counts only its own texture: its bar starts empty and fills by painting it.
-        Assert.Equal(0, Ratio("JiGuang/LaserWave"));
-        Assert.Equal(0, c.processFill.fillAmount);
-        Paint();
-        Assert.True(Ratio("JiGuang/LaserWave") >= 0.8f);
-        Assert.Equal(1, c.processFill.fillAmount);
-        Host.Click("GraffityPanel/ResetBtn");
-        Wait("1.2");
-        Assert.Equal(0, Ratio("JiGuang") + Ratio("JiGuang/LaserWave"));
-        Assert.Equal(0, c.processFill.fillAmount);
+        PaintsItsOwnMask("JiGuang/LaserWave");
+        ResetClears("GraffityPanel", "1.2", "JiGuang", "JiGuang/LaserWave");
         GameTest.Near(Root.localPosition, new Vector3(0.8f, 0.8f, 0));
         Faces(30, -45);
         Assert.True(Ratio("ShangSe") >= 0.8f);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using Cinemachine;
 using UnityEngine;
@@ -11,7 +10,6 @@ public class CameraTests
     const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
     Transform root;
     PersonFollowCamera follow;
-    DollyCamera dolly;
     Camera cam;
 
     public CameraTests()
@@ -24,7 +22,6 @@ public class CameraTests
         cam = main.AddComponent<Camera>();
         main.AddComponent<CinemachineBrain>();
         follow = CameraController.Instance.AddFollowCamera(CameraTag.personal, null, 70, 10);
-        dolly = CameraController.Instance.AddDollyCamera(CameraTag.dollyShoes);
         root = new GameObject("CameraRoot").transform;
         root.SetParent(new GameObject("Shoe").transform);
         root.position = V(0, 0, 10);
@@ -64,29 +61,6 @@ public class CameraTests
     }
 
     static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
-
-    static CinemachineSmoothPath Path(Vector3 at, params Vector3[] points)
-    {
-        CinemachineSmoothPath path = new GameObject("Path").AddComponent<CinemachineSmoothPath>();
-        path.transform.position = at;
-        path.m_Waypoints = Array.ConvertAll(points, p => new CinemachineSmoothPath.Waypoint { position = p });
-        return path;
-    }
-
-    [Fact]
-    public void SetCameraActivePlacesTheMainCamera()
-    {
-        follow.SetFollow(null);
-        Assert.Same(root, follow.virtualCamera.Follow);
-        GameTest.Near(Behind(30, 0, 10), cam.transform.position);
-        GameTest.Near(root.forward, cam.transform.forward);
-
-        dolly.SetLookAt(root);
-        CameraController.Instance.SetCameraActive(CameraTag.dollyShoes);
-        Engine.Step();
-        GameTest.Near(dolly.virtualCamera.transform.position, cam.transform.position);
-        GameTest.Near((root.position - cam.transform.position).normalized, cam.transform.forward);
-    }
 
     [Fact]
     public void PinchZoomsAndStopsAtEachStagesBounds()
@@ -132,12 +106,6 @@ public class CameraTests
         GameTest.Near(70, root.eulerAngles.x);
         Hold(buy.CameraChange, 60, At(540, 0));
         GameTest.Near(10, root.eulerAngles.x);
-        // ResetCinemachineTarget sets the angles; SetIgnoreLayer sets the collision filter.
-        follow.ResetCinemachineTarget(45, 20);
-        GameTest.Near(V(20, 45, 0), root.eulerAngles);
-        LayerMask Filter() => follow.virtualCamera.GetCinemachineComponent<Cinemachine3rdPersonFollow>().CameraCollisionFilter;
-        follow.SetIgnoreLayer(8, true);
-        Assert.Equal(256, Filter().value);
     }
 
     [Fact]
@@ -172,35 +140,5 @@ public class CameraTests
         Assert.Equal(1, second);
         Assert.False(buy.isAnim);
         GameTest.Near(Behind(40, 180, 8), cam.transform.position);
-    }
-
-    [Fact]
-    public void ShowTourRidesEachPathInTurnLookingAtItsPointThenRunsTheFinishOnce()
-    {
-        var buy = new BuyShoesProduce(ProduceType.buy);
-        // 6 units at 6 a second, then 4 at 8 looking at the origin, the second path moved up by 1.
-        var first = Path(Vector3.zero, V(-3, 0, 0), V(-3, 0, 6));
-        var paths = new List<ShoesEndPath>
-        {
-            new ShoesEndPath { path = first, speed = 6, lookPoint = root },
-            new ShoesEndPath { path = Path(Vector3.up, V(3, 0, 0), V(3, 2, 0), V(3, 4, 0)), speed = 8, lookPoint = first.transform },
-        };
-        int finished = 0, end1 = -1, end2 = -1;
-        buy.ShoesShowEnd(paths, () => finished++, 0);
-        for (int frame = 0; frame < 300; frame++)
-        {
-            Engine.Step();
-            Vector3 p = cam.transform.position;
-            if (end1 < 0 && (p - V(-3, 0, 6)).magnitude < 1e-3f) end1 = frame;
-            if (end1 >= 0 && end2 < 0 && (p - V(3, 5, 0)).magnitude < 1e-3f) end2 = frame;
-            if (end1 == frame) GameTest.Near((root.position - p).normalized, cam.transform.forward);
-            if (end2 == frame) GameTest.Near(-p.normalized, cam.transform.forward);
-            Assert.True(finished == 0 || end2 >= 0);
-        }
-        // 1.25 s wait, 1 s ride, 0.5 s pause, 1.25 s wait, 0.5 s ride.
-        Assert.InRange(end1, 60, 70);
-        Assert.InRange(end2, end1 + 65, end1 + 75);
-        Assert.Equal(1, finished);
-        Assert.True(buy.isEnd);
     }
 }

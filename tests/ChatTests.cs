@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The [chat] issue: the phone's contacts, the chats with their choices, and the hand-over to washing.
+// The chat job: the phone's contacts, the chats with their choices, and the hand-over to washing.
 public class ChatTests
 {
     static Transform Grid(string ui) => GameObject.Find(ui + "(Clone)/Scroll/Grid")?.transform;

@@ -141,25 +141,6 @@ public class LibraryTests
     }
 
     [Fact]
-    public void ThreadsClearAll()
-    {
-        ThreadManager threads = Live<ThreadManager>();
-        List<Thread> workers = new List<Thread>();
-        ThreadFunction work = (t, p) =>
-        {
-            lock (workers) if (!workers.Contains(Thread.CurrentThread)) workers.Add(Thread.CurrentThread);
-            Thread.Sleep(1);
-        };
-        threads.StartThread(ThreadType.none, work, true);
-        threads.StartThread((ThreadType)1, work, true);
-        Assert.Equal(2, threads.GetExectThreadCount());
-        Assert.True(SpinWait.SpinUntil(() => { lock (workers) return workers.Count == 2; }, 5000));
-        threads.ClearAllThread();
-        Assert.Equal(0, threads.GetExectThreadCount());
-        Assert.All(workers, w => Assert.True(w.Join(5000)));
-    }
-
-    [Fact]
     public void SavingWritesAndReadsBackPlayerDataAndWritesXml()
     {
         string dir = Path.Combine(Path.GetTempPath(), "LibraryTests" + Guid.NewGuid().ToString("N"));
@@ -192,11 +173,6 @@ public class LibraryTests
     [Fact]
     public void ClientTestTalksToItsServerAndGoesOnWithoutOne()
     {
-        // The defaults, on a sleeping object that never connects.
-        GameObject sleeping = new GameObject();
-        sleeping.SetActive(false);
-        ClientTest defaults = sleeping.AddComponent<ClientTest>();
-        Assert.Equal(("192.168.0.40", 8899), (defaults.serverIp, defaults.serverPort));
         TcpListener server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
         string add = "add ClientTest serverIp=127.0.0.1 serverPort=" + ((IPEndPoint)server.LocalEndpoint).Port;

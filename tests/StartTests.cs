@@ -25,6 +25,7 @@ public class StartTests
         Host.Run("wait 3.5");
         Assert.True(GameObject.Find("StartUI(Clone)/StartGameTxt") != null);
         Host.Click("StartUI(Clone)/BackBtn");
+        Assert.True(GameTest.Logged("开始加载main"));
         Slider bar = GameObject.Find("LoadingUI(Clone)").GetComponentInChildren<Slider>();
         float first = bar.value;
         Host.Run("wait 0.07");

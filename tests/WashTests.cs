@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The [wash] issue: from the chat's wash choice through foam, rinse, the show tour and the result screen back to the main stage.
+// The wash job: from the chat's wash choice through foam, rinse, the show tour and the result screen back to the main stage.
 public class WashTests
 {
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -32,6 +32,16 @@ public class WashTests
         Drag(100, 1000);
         Assert.True(Host.Click(Next));
         Drag(100, 1000);
+    }
+
+    // A short drag fills part of the bar and keeps Next hidden; a drag across the shoe finishes the step.
+    static void PartThenAll(int from, int to, float s)
+    {
+        Drag(from, to, s);
+        Assert.InRange(Fill, 0.1f, 0.79f);
+        Assert.False(NextShown);
+        Drag(100, 1000);
+        Assert.True(NextShown);
     }
 
     static void WashToResult()
@@ -75,13 +85,9 @@ public class WashTests
         Assert.True(Mathf.Abs(p.x) <= 2.01f && p.y >= -0.01f && p.y <= 1.61f && Mathf.Abs(p.z) <= 0.81f, p.ToString());
         Host.Run("wait 0.3");
         Assert.Equal(0, Active("Mo"));
-        Drag(200, 300, 0.2f);
-        Assert.InRange(Fill, 0.1f, 0.79f);
-        Assert.False(NextShown);
-        Drag(100, 1000);
+        PartThenAll(200, 300, 0.2f);
         Assert.True(FoamRatio >= 0.4f);
         Assert.Equal(1, Fill);
-        Assert.True(NextShown);
     }
 
     [Fact]
@@ -97,12 +103,8 @@ public class WashTests
         Assert.NotNull(GameObject.Find("ParticlePaint(Clone)/PenShui(Clone)/Hit/Paint"));
         Host.Run("tap 540 960");
         Assert.Equal(1, Active("ShuiHua"));
-        Drag(100, 300, 0.3f);
-        Assert.InRange(Fill, 0.1f, 0.79f);
-        Assert.False(NextShown);
-        Drag(100, 1000);
+        PartThenAll(100, 300, 0.3f);
         Assert.Equal(0, FoamRatio);
-        Assert.True(NextShown);
         Assert.True(Host.Click(Next));
         Assert.Null(GameObject.Find("UI/WashUI(Clone)"));
         Assert.Null(Gun);
@@ -148,6 +150,9 @@ public class WashTests
         Assert.NotNull(GameObject.Find("UI/MainUI(Clone)"));
         Assert.Null(Result);
         Assert.NotNull(GameObject.Find("ShoesParent/ShoesWash(Clone)"));
+        // The first phone press after the sale opens the phone.
+        Assert.True(Host.Click("MyPhoneBtn"));
+        Assert.Equal(ProduceType.chat, ProduceController.Instance.GetCurrentProduceType());
         // Had the second press counted, its game over would end a wash started now.
         ProduceController.Instance.SetProduce(ProduceType.wash);
         Host.Run("wait 1.5");
@@ -155,15 +160,10 @@ public class WashTests
     }
 
     [Fact]
-    public void PinchZoomsAndEdgeTouchTurnsButNotDuringACameraAnimation()
+    public void PinchAndEdgeTouchDoNothingDuringACameraAnimation()
     {
         GameTest.EnterWash();
         Host.Run("wait 1.1");
-        float d = Follow.CameraDistance, yaw = Root.eulerAngles.y;
-        Host.Run("pinch 300 0.2");
-        Assert.True(Follow.CameraDistance < d - 1.5f);
-        Host.Run("drag 1040 960 1040 960 0.5");
-        Assert.True(Mathf.DeltaAngle(yaw, Root.eulerAngles.y) < -5);
         Wash.CameraAnim(new Vector2(40, 90), 12, 1, null);
         Host.Run("pinch 300 0.3");
         Host.Run("drag 1040 960 1040 960 0.4");

@@ -53,7 +53,6 @@ namespace PaintIn3D
 
         public P3dGroup Group { get => group; set => group = value; }
         public Texture LocalMaskTexture { get => localMaskTexture; set => localMaskTexture = value; }
-        public Color Color { get => color; set => color = value; } // the start colour
 
         internal Color[] Cells => Region(null);
 
@@ -80,8 +79,6 @@ namespace PaintIn3D
 
         public Texture MaskTexture { get => maskTexture; set => maskTexture = value; }
         public float RatioR => Ratio(0);
-        public float RatioG => Ratio(1);
-        public float RatioB => Ratio(2);
         public float RatioA => Ratio(3);
 
         // Fraction of the mask region's cells whose channel is at least 0.5.
@@ -92,7 +89,7 @@ namespace PaintIn3D
             Color[] cells = t.Region(maskTexture);
             int n = 0;
             foreach (Color c in cells)
-                if ((channel == 0 ? c.r : channel == 1 ? c.g : channel == 2 ? c.b : c.a) >= 0.5f) n++;
+                if ((channel == 0 ? c.r : c.a) >= 0.5f) n++;
             return (float)n / cells.Length;
         }
     }

@@ -154,7 +154,6 @@ namespace UnityEngine
                 o.name = s;
                 return o;
             }
-            // A type that converts from int (such as a paint group) takes a number.
             // Vector2/3/4, Quaternion, Color: comma-separated components; colour alpha defaults to 1.
             object v = Activator.CreateInstance(t);
             string names = t == typeof(Color) ? "rgba" : "xyzw";

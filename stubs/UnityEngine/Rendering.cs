@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string property, Color value) => colors[property] = value;
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
         public void SetTexture(string property, Texture value) => textures[property] = value;
@@ -34,7 +33,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material m_Material;
-        public bool enabled = true;
         // Like Unity, the first use of material gives this renderer its own copy.
         public Material material
         {
