@@ -216,8 +216,22 @@ public class BuyTests
         Assert.Equal("ShoesParent", Constr.shoesObject.transform.parent.name);
         Assert.False(Shown("ShoesB(Clone)"));
         ParticleSystem success = Camera.main.GetComponentInChildren<ParticleSystem>();
-        Assert.False(success.isPlaying);
-        Wait("4");
+        // The ride ends at the path's last point looking at the shoe; the success effect follows it.
+        Vector3 end = Constr.shoesObject.transform.Find("Dolly/Path").position + new Vector3(-6, 2, 6);
+        int at = -1;
+        for (int f = 0; f < 120; f++)
+        {
+            Engine.Step();
+            Transform cam = Camera.main.transform;
+            if (at < 0 && (cam.position - end).magnitude < 1e-3f)
+            {
+                at = f;
+                GameTest.Near((Root.position - end).normalized, cam.forward);
+            }
+            Assert.True(at >= 0 || !success.isPlaying);
+        }
+        // What is left of the 1.25 s wait, then about 12.8 units at 6 a second.
+        Assert.InRange(at, 62, 72);
         Assert.True(success.isPlaying);
         Assert.True(Produce.isEnd);
         Assert.True(Host.Click("ResultUI(Clone)/SellBtn"));

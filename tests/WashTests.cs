@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PaintIn3D;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,7 +8,6 @@ using Xunit;
 // The wash job: from the chat's wash choice through foam, rinse, the show tour and the result screen back to the main stage.
 public class WashTests
 {
-    const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
     const string Next = "WashUI(Clone)/NextBtn";
 
     static WashProduce Wash => GameTest.Produce<WashProduce>(ProduceType.wash);
@@ -19,7 +17,6 @@ public class WashTests
     static float Fill => GameObject.Find("WashUI(Clone)/Process/Fill").GetComponent<Image>().fillAmount;
     static GameObject Result => GameObject.Find("UI/ResultUI(Clone)");
     static bool NextShown => GameObject.Find(Next) != null;
-    static P3dPaintableTexture Foam => GameObject.Find("Operation/PaoMo").GetComponent<P3dPaintableTexture>();
     static float FoamRatio => GameObject.Find("Operation/PaoMo").GetComponent<P3dChannelCounter>().RatioA;
     static int Active(string name) => GameObject.Find("Default").transform.Cast<Transform>().Count(t => t.name == name + "(Clone)");
     static void Drag(int x1, int x2, float s = 1) => Host.Run($"drag {x1} 960 {x2} 960 {s}");
@@ -177,22 +174,33 @@ public class WashTests
     {
         GameTest.EnterWash();
         Host.Run("wait 1.1");
-        Color[] cells = (Color[])typeof(P3dPaintableTexture).GetProperty("Cells", Any).GetValue(Foam);
-        void Set(int alpha, float fill, int red = 1024)
-        {
-            for (int i = 0; i < cells.Length; i++) cells[i] = new Color(i < red ? 1 : 0, 1, 1, i < alpha ? 1 : 0);
-            Engine.Step();
-            GameTest.Near(fill, Fill, 1e-4f);
-        }
-        Set(154, 154 / 512f);
-        Set(158, 154 / 512f); // 0.0078 off: not sent
-        Set(160, 160 / 512f);
-        Wash.currentWaterType = WashType.washWater;
-        Set(205, 1 - 205 / 512f);
+        P3dChannelCounter counter = GameObject.Find("Operation/PaoMo").GetComponent<P3dChannelCounter>();
+        void Spray(int x) => Host.Run($"drag {x} 960 {x} 960 0.05");
+        // Foam: the bar reads twice the foamed share, sent only when it moves by more than 0.01.
+        Spray(540);
+        GameTest.Near(FoamRatio * 2, Fill, 1e-4f);
+        float sent = Fill;
+        Spray(550);
+        Assert.InRange(FoamRatio * 2 - sent, 0.001f, 0.01f);
+        Assert.Equal(sent, Fill);
+        Spray(560);
+        GameTest.Near(FoamRatio * 2, Fill, 1e-4f);
+        // Rinse: one less twice the foam left.
+        Drag(100, 1000);
+        Assert.True(Host.Click(Next));
+        Drag(100, 300, 0.3f);
+        GameTest.Near(1 - FoamRatio * 2, Fill, 1e-4f);
+        sent = Fill;
+        // buSe, which no step of the wash sets: twice the share of cells without red.
         Wash.currentWaterType = WashType.buSe;
-        Set(0, 0.5f, 768);
+        Engine.Step();
+        GameTest.Near((1 - counter.RatioR) * 2, Fill, 1e-4f);
+        Assert.NotEqual(sent, Fill);
+        // The show sends nothing.
         Wash.currentWaterType = WashType.show;
-        Set(100, 0.5f);
+        sent = Fill;
+        Drag(100, 1000);
+        Assert.Equal(sent, Fill);
     }
 
     [Fact]

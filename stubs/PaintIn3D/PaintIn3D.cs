@@ -54,8 +54,6 @@ namespace PaintIn3D
         public P3dGroup Group { get => group; set => group = value; }
         public Texture LocalMaskTexture { get => localMaskTexture; set => localMaskTexture = value; }
 
-        internal Color[] Cells => Region(null);
-
         internal Color[] Region(Texture mask)
         {
             string key = mask != null ? mask.name : "";

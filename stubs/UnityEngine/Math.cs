@@ -204,7 +204,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         public int value;
-        public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int i) => new LayerMask { value = i };
     }
 }
