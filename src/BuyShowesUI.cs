@@ -105,7 +105,7 @@ public class BuyShowesUI : Window
         if (tween != null)
         {
             // The running tween is killed so overlapping clicks don't fight over the position.
-            DOTween.Kill(tween);
+            tween.Kill();
         }
         tween = buyShoesPanel.grid.GetComponent<RectTransform>().DOAnchorPos(new Vector2(result, gridLocalPos.y), 0.5f);
 
@@ -141,7 +141,7 @@ public class BuyShowesUI : Window
         base.OnClose();
         if (tween != null)
         {
-            DOTween.Kill(tween);
+            tween.Kill();
         }
         //恢复grid位置
         buyShoesPanel.grid.GetComponent<RectTransform>().anchoredPosition = gridLocalPos;

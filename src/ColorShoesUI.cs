@@ -144,8 +144,7 @@ public class ColorShoesUI : Window
 
                 if (changeId != null)
                 {
-                    // KillAll stops every DOTween tween in the game, not only this one.
-                    DOTween.KillAll();
+                    changeId.Kill();
                     changeId = null;
                 }
                 changeId = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(()=> {
@@ -172,7 +171,7 @@ public class ColorShoesUI : Window
 
                 if (changeId != null)
                 {
-                    DOTween.KillAll();
+                    changeId.Kill();
                     changeId = null;
                 }
                 changeId = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(() => {
@@ -204,7 +203,7 @@ public class ColorShoesUI : Window
         base.OnClose();
         if (changeId != null)
         {
-            DOTween.KillAll();
+            changeId.Kill();
             changeId = null;
         }
     }

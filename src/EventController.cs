@@ -78,9 +78,13 @@ public class EventController : MonoSingleton<EventController>
             Debug.Log("没有监听回调： " + commondType.ToString());
             return;
         }
-        for (int i = 0; i < list.Count; i++)
+        // A copy is walked, so a listener that cancels a registration during the broadcast costs no
+        // other listener its call; one cancelled before its turn is skipped.
+        RegisterItem[] items = list.ToArray();
+        for (int i = 0; i < items.Length; i++)
         {
-            list[i].callBack(paramaters);
+            if (list.Contains(items[i]))
+                items[i].callBack(paramaters);
         }
     }
 

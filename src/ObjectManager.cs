@@ -254,7 +254,7 @@ public class ObjectManager : MonoSingleton<ObjectManager>
         }
         // 清理正在进行异步加载资源加载列表
         // 异步加载完成回调
-        resourceObjAsync.m_Finish(assetPath, resourceObj.m_Clone, param);
+        resourceObjAsync.m_Finish?.Invoke(assetPath, resourceObj.m_Clone, param);
         resObjAsyncDic.Remove(guid);
         Singleton<ClassManager>.Instance.ReleaseScript<ResourceObjAsync>(resourceObjAsync);
     }
@@ -308,7 +308,7 @@ public class ObjectManager : MonoSingleton<ObjectManager>
         {
             resObj = list[i];
             // Entries with no clone or still marked in use are skipped but left in the list.
-            if(resObj.m_Clone is null)
+            if(resObj.m_Clone == null)
             {
                 Debug.LogError("获取的ResObj的实例化为null " + resObj.m_Item.m_assetItem.m_ABName);
             }

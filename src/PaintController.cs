@@ -36,11 +36,12 @@ public class PaintController : MonoSingleton<PaintController>
         for (int i = 0; i < paintParent.transform.childCount; i++)
         {
             P3dPaintDecal decal = paintParent.transform.GetChild(i).GetComponent<P3dPaintDecal>();
-            // A duplicate group is logged, but Add then throws, so the remaining children are not
-            // registered.
+            // A duplicate group is logged and skipped; the first decal of a group keeps it and the
+            // remaining children are still registered.
             if (particlePaints.ContainsKey(decal.Group))
             {
                 Debug.LogError("加入了重复Group的Paint");
+                continue;
             }
             particlePaints.Add(decal.Group, decal);
         }

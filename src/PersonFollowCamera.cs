@@ -74,7 +74,7 @@ public class PersonFollowCamera :BaseCamera
         if (cinemachineCameraTarget == null)
             return animId;
         if(animId!=null)
-        DOTween.Kill(animId);
+        animId.Kill();
         //  角度转化   0 ~ 360角度
         float targetPitch = targetEuler.x < 0 ? 360f + targetEuler.x : targetEuler.x;
         float targetYaw = targetEuler.y < 0 ? 360f + targetEuler.y : targetEuler.y;

@@ -110,7 +110,13 @@ public class ResourceManager : MonoSingleton<ResourceManager>
 
         //将缓存到内存中的资源缓存进字典
         CacheResourceItem(resItem, assetPathCrc, resObj, ass, autoClear);
-        // If LoadAsset gives null, CacheResourceItem stores nothing and null is returned.
+        // If LoadAsset gives null, CacheResourceItem stores nothing, the item and the bundle
+        // references go back, and null is returned.
+        if (resObj == null)
+        {
+            Singleton<ClassManager>.Instance.ReleaseScript(resItem);
+            MonoSingleton<AssetBundleManager>.Instance.ReleaseAsset(assetPathCrc);
+        }
         return resObj;
     }
     //创建对象池(创建后为空，创建后先releaseresource再加载资源)
@@ -336,10 +342,21 @@ public class ResourceManager : MonoSingleton<ResourceManager>
                         Debug.LogError("无法获取到异步加载数据 " + itemLoadPar.m_Path);
                     }
 
-                    ResourceItem item = Singleton<ClassManager>.Instance.CreateScript<ResourceItem>();
-                    // The reference count equals the callbacks collected so far. For example,
-                    // three callers give a count of 3 and need three releases.
-                    CacheResourceItem(item, itemLoadPar.m_Crc, obj, baseItem, itemLoadPar.m_AutoClear, itemLoadPar.m_CallBackList.Count);
+                    // The reference count grows by the callbacks collected so far. For example,
+                    // three callers give 3 more references and need three releases. An item that a
+                    // synchronous load cached meanwhile takes them itself.
+                    ResourceItem item = GetCacheResourceItem(itemLoadPar.m_Crc, itemLoadPar.m_CallBackList.Count);
+                    if (item == null)
+                    {
+                        item = Singleton<ClassManager>.Instance.CreateScript<ResourceItem>();
+                        CacheResourceItem(item, itemLoadPar.m_Crc, obj, baseItem, itemLoadPar.m_AutoClear, itemLoadPar.m_CallBackList.Count);
+                    }
+                    // With no callback nothing holds the resource, so it is parked where it can be
+                    // evicted or released.
+                    if (item.m_Obj != null && item.m_RefCount <= 0)
+                    {
+                        DestroyResource(item, false);
+                    }
 
                     for (int j = 0; j < itemLoadPar.m_CallBackList.Count; j++)
                     {

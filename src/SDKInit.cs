@@ -17,8 +17,6 @@ public class SDKInit : MonoSingleton<SDKInit>
     public void StartSdk()
     {
         Debug.Log("开始初始化SDK");
-        // Created before Init so that Update has an instance to call once the SDK reports success.
-        android = new LGAndroidRealName();
         LGSDKCore.Init(InitSuccess, FailCallBack);
     }
 
@@ -35,6 +33,8 @@ public class SDKInit : MonoSingleton<SDKInit>
         Debug.Log("SDK初始化成功");
 
         Debug.Log(lgInitSuccessInfo.ToString());
+        // Created once the SDK is up, so Update asks for nothing before.
+        android = new LGAndroidRealName();
         AntiAddiction();
     }
 
@@ -45,12 +45,12 @@ public class SDKInit : MonoSingleton<SDKInit>
     }
 
     /// <summary>
-    /// Asks for the real-name check every frame until a success callback reports a real name; after
-    /// that Constr.isRealName stops the polling.
+    /// Asks for the real-name check every frame, once the SDK is up, until a success callback
+    /// reports a real name; after that Constr.isRealName stops the polling.
     /// </summary>
     public void Update()
     {
-        if (Constr.isRealName)
+        if (Constr.isRealName || android == null)
             return;
 
         android.CheckDeviceRealName(RegisterSuccess, RegisterFail);

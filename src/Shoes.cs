@@ -318,7 +318,8 @@ public class Shoes : BaseClass
 
 	public void SetMoShuiPos()
 	{
-		if (this.currentOperationType != ShoesOperationType.Color)
+		// The brush is gone once the end show has started, though the mode stays Color.
+		if (this.currentOperationType != ShoesOperationType.Color || this.bi == null)
 		{
 			return;
 		}
@@ -333,8 +334,7 @@ public class Shoes : BaseClass
 				Debug.Log("射线检测到");
 				GameObject gameObject = MonoSingleton<ObjectManager>.Instance.InstantiateObject(Constr.particlePath + "MoShui.prefab", null, true);
 				gameObject.transform.position = raycastHit.point;
-				// This reads the brush's colour and so needs bi to exist; it does while in Color
-				// mode, since entering that mode creates it.
+				// This reads the brush's colour, so bi was checked above.
 				gameObject.GetComponent<ParticleSystem>().startColor = this.bi.transform.Find("Bi/Tou").GetComponent<MeshRenderer>().material.GetColor("_Color");
 				// Each splash is released after one second; one is spawned every frame the pointer
 				// is over the shoe and the ray hits.
@@ -378,8 +378,9 @@ public class Shoes : BaseClass
 			shoesColor.counter.enabled = false;
 			shoesColor.counter.enabled = true;
 		}
-		// Returning to part 1 moves the camera; if already on part 1 the camera is left where it
-		// is.
+		// Colour is no longer done. Returning to part 1 moves the camera; if already on part 1 the
+		// camera is left where it is.
+		this.isColorFinish = false;
 		if (this.currentColorExectIndex != 1)
 		{
 			this.currentColorExectIndex = 1;
@@ -480,7 +481,9 @@ public class Shoes : BaseClass
 			shoesLaser.counter.enabled = false;
 			shoesLaser.counter.enabled = true;
 		}
-		// Resets to the first listed pattern, which matches the chain start set in InitLaser.
+		// Engraving is no longer done. Resets to the first listed pattern, which matches the chain
+		// start set in InitLaser.
+		this.isLaserFinish = false;
 		if (this.currentLaserExectIndex != this.shoesMono.laserTexs[0].id)
 		{
 			this.currentLaserExectIndex = this.shoesMono.laserTexs[0].id;
@@ -537,11 +540,27 @@ public class Shoes : BaseClass
 	}
 
 	/// <summary>
-	/// Resets every field to its initial value so a pooled instance can be initialised again.
+	/// Resets every field to its initial value so a pooled instance can be initialised again; the
+	/// pens go back to the object pool and a pending blink is stopped.
 	/// </summary>
 	public override void Release()
 	{
 		base.Release();
+		if (this.tintId != -1)
+		{
+			MonoSingleton<CountDownManager>.Instance.StopCountEvent(this.tintId, false);
+			this.tintId = -1;
+		}
+		if (this.JiGuangBi != null)
+		{
+			MonoSingleton<ObjectManager>.Instance.ReleaseObject(this.JiGuangBi, false, false);
+			this.JiGuangBi = null;
+		}
+		if (this.bi != null)
+		{
+			MonoSingleton<ObjectManager>.Instance.ReleaseObject(this.bi, false, false);
+			this.bi = null;
+		}
 		this.shoesObject = null;
 		this.currentOperationType = ShoesOperationType.none;
 		this.operationObjectDic.Clear();

@@ -76,9 +76,9 @@ public class ShoesController : Singleton<ShoesController>
 			return;
 		}
 		this.shoesList.Remove(this.currentShoes);
-		// currentShoes still refers to the released instance afterwards, so later calls go to the
-		// pooled object.
+		// currentShoes is cleared, so later calls do nothing until a new shoe is created.
 		Singleton<ClassManager>.Instance.ReleaseScript<Shoes>(this.currentShoes);
+		this.currentShoes = null;
 	}
 
 	public void SetShoesColor(Color color)
@@ -92,11 +92,12 @@ public class ShoesController : Singleton<ShoesController>
 
 	public void Release()
 	{
-		// Iterates backwards; the list itself is not cleared here.
+		// Iterates backwards, then empties the list so no shoe is released twice.
 		for (int i = this.shoesList.Count - 1; i >= 0; i--)
 		{
 			Singleton<ClassManager>.Instance.ReleaseScript<Shoes>(this.shoesList[i]);
 		}
+		this.shoesList.Clear();
 		this.currentShoes = null;
 	}
 

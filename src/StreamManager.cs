@@ -63,11 +63,13 @@ public class StreamManager
     /// <returns></returns>
     public static T ReadTextAssetToClass<T>(string binaryPath) where T : class
     {
-        FileStream fs = File.Open(binaryPath, FileMode.Open);
-        BinaryFormatter bf = new BinaryFormatter();
-        T data = (T)bf.Deserialize(fs);
-        fs.Close();
-        return data;
+        // The file is closed even when Deserialize throws.
+        using (FileStream fs = File.Open(binaryPath, FileMode.Open))
+        {
+            BinaryFormatter bf = new BinaryFormatter();
+            T data = (T)bf.Deserialize(fs);
+            return data;
+        }
     }
 
 }

@@ -93,30 +93,35 @@ public class ThreadManager : MonoSingleton<ThreadManager>
         bool isJoin = false, LockType lockType = LockType.end, params object[] items)
     {
         ThreadItem th = null;
-        // A type can be started again only after its previous thread has ended and been removed.
-        if (threadDic.TryGetValue(threadType, out th) && th != null)
+        Thread thread = null;
+        // The table and its pooled items are shared with the workers' end callbacks.
+        lock (threadDic)
         {
-            Debug.Log("已经存在此类型的线程，请先释放原线程后再申请！！ " + threadType.ToString());
-            return;
+            // A type can be started again only after its previous thread has ended and been removed.
+            if (threadDic.TryGetValue(threadType, out th) && th != null)
+            {
+                Debug.Log("已经存在此类型的线程，请先释放原线程后再申请！！ " + threadType.ToString());
+                return;
+            }
+            //开始加载
+            th = Singleton<ClassManager>.Instance.CreateScript<ThreadItem>();
+            th.type = threadType;
+            th.function = callBack;
+            th.endFunction = EndExectFunction;
+
+            UnityEngine.Object obj = null;
+            lockDic.TryGetValue(lockType, out obj);
+            th.lockObject = obj;
+            th.isStopExect = false;
+            th.paramaters = items;
+            // Kept here too: the end callback may release the item before Join is reached.
+            thread = th.thread = new Thread(th.Run);
+            th.thread.IsBackground = isBackGround;
+
+            // Registered before Start so the end callback on the worker can find it.
+            threadDic.Add(threadType, th);
+            th.thread.Priority = priority;
         }
-        //开始加载
-        th = Singleton<ClassManager>.Instance.CreateScript<ThreadItem>();
-        th.type = threadType;
-        th.function = callBack;
-        th.endFunction = EndExectFunction;
-
-        UnityEngine.Object obj = null;
-        lockDic.TryGetValue(lockType, out obj);
-        th.lockObject = obj;
-        th.isStopExect = false;
-        th.paramaters = items;
-        // Kept here too: the end callback may release the item before Join is reached.
-        Thread thread = th.thread = new Thread(th.Run);
-        th.thread.IsBackground = isBackGround;
-
-        // Registered before Start so the end callback on the worker can find it.
-        threadDic.Add(threadType, th);
-        th.thread.Priority = priority;
         th.thread.Start();
         //阻塞住当前线程，知道该线程执行完毕
         if (isJoin)
@@ -132,13 +137,16 @@ public class ThreadManager : MonoSingleton<ThreadManager>
     public void StopThread(ThreadType threadType)
     {
         ThreadItem th = null;
-        if (!threadDic.TryGetValue(threadType, out th) || th == null)
+        lock (threadDic)
         {
-            Debug.Log("未找到要终止的线程： " + threadType.ToString());
-            return;
+            if (!threadDic.TryGetValue(threadType, out th) || th == null)
+            {
+                Debug.Log("未找到要终止的线程： " + threadType.ToString());
+                return;
+            }
+            // Only sets the flag; the thread ends after its current call.
+            th.isStopExect = true;
         }
-        // Only sets the flag; the thread ends after its current call.
-        th.isStopExect = true;
     }
     /// <summary>
     /// 线程结束的回调
@@ -147,35 +155,47 @@ public class ThreadManager : MonoSingleton<ThreadManager>
     private void EndExectFunction(ThreadType threadType)
     {
         ThreadItem th = null;
-        if (!threadDic.TryGetValue(threadType, out th) || th == null)
+        lock (threadDic)
         {
-            Debug.Log("线程已经被释放 " + threadType.ToString());
-            return;
+            // Only the ending worker's own item is released: after ClearAllThread the type may be
+            // gone, or hold a newer thread's item.
+            if (!threadDic.TryGetValue(threadType, out th) || th == null || th.thread != Thread.CurrentThread)
+            {
+                Debug.Log("线程已经被释放 " + threadType.ToString());
+                return;
+            }
+            Singleton<ClassManager>.Instance.ReleaseScript(th);
+            threadDic.Remove(threadType);
         }
-        Singleton<ClassManager>.Instance.ReleaseScript(th);
-        threadDic.Remove(threadType);
     }
     /// <summary>
     /// 清除所有线程
     /// </summary>
     public void ClearAllThread()
     {
-        // Keys are copied first because EndExectFunction removes entries from threadDic.
-        List<ThreadType> list = new List<ThreadType>();
-        foreach (var item in threadDic.Keys)
+        lock (threadDic)
         {
-            list.Add(item);
+            List<ThreadType> list = new List<ThreadType>();
+            foreach (var item in threadDic.Keys)
+            {
+                list.Add(item);
+            }
+            for (int i = 0; i < list.Count; i++)
+            {
+                // Each thread is told to stop after its current call; its item stays with the
+                // worker, which may still be running it, and is not recycled.
+                threadDic[list[i]].isStopExect = true;
+            }
+            threadDic.Clear();
+            list.Clear();
         }
-        for (int i = 0; i < list.Count; i++)
-        {
-            EndExectFunction(list[i]);
-        }
-        threadDic.Clear();
-        list.Clear();
     }
 
     public int GetExectThreadCount()
     {
-        return threadDic.Count;
+        lock (threadDic)
+        {
+            return threadDic.Count;
+        }
     }
 }

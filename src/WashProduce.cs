@@ -105,10 +105,9 @@ public class WashProduce : BaseProduce
         if (showTimer > 0)
         {
             showTimer -= Time.deltaTime;
-            // The result window opens once the timer falls below 97, which for a duration above 97
-            // is only a few seconds after the tour starts; the timer is then zeroed so the window
-            // is shown once.
-            if (showTimer < 97)
+            // The result window opens once the timer runs out; the timer is then zeroed so the
+            // window is shown once.
+            if (showTimer <= 0)
             {
                 UIManager.Instance.ShowWindow<ResultUI>(UIType.result);
                 showTimer = 0;

@@ -166,6 +166,20 @@ public class AssetsTests
         Assert.Null(objs[4]);
         Assert.NotNull(objs[5]);
         Assert.True(GameTest.Logged("无法获取到异步加载数据"));
+        // A synchronous load while the request waits shares one item with it.
+        rm.ClearAllResource();
+        rm.LoadResourceAsync(UI, done, LoadResPriority.RES_HIGHT, false, true, "async");
+        GameTest.Step(1);
+        GameObject sync = rm.LoadResource<GameObject>(UI);
+        GameTest.Step(2);
+        Assert.Equal(2, rm.GetRefCount(sync));
+        Assert.True(rm.ReleaseResource(sync) && rm.ReleaseResource(sync));
+        Assert.Empty(abm.assetBundleDic);
+        // A load with no callback parks the resource for eviction.
+        rm.LoadResourceAsync(Cfg, null, LoadResPriority.RES_HIGHT);
+        GameTest.Step(3);
+        Assert.Equal(0, rm.GetRefCount(rm.GetResourceItem(Crc(Cfg)).m_Obj));
+        Assert.Equal(1, rm.GetPoolMapCount());
     }
 
     [Fact]
@@ -238,6 +252,11 @@ public class AssetsTests
         om.ReleaseObject(got[0]);
         Assert.Equal(0, om.InstantiateAsync(UI, done, null, true, LoadResPriority.RES_HIGHT, "p"));
         Assert.Same(got[0], got[1]);
+        // With no callback the clone is still made and the load is done.
+        om.InstantiateAsync("Assets/MyController/AssetBundle/UIPrefab/Num.prefab", null);
+        GameTest.Step(3);
+        Assert.Empty(om.resObjAsyncDic);
+        Assert.NotNull(om.defaultTransform.Find("Num(Clone)"));
     }
 
     [Fact]

@@ -107,6 +107,13 @@ public class BuyTests
         Assert.Equal(0, grid.childCount);
         Assert.Equal(ProduceType.main, ProduceController.Instance.GetCurrentProduceType());
         Assert.True(Shown("MainUI(Clone)/BuyShoesBtn"));
+        // Closed while a page still slides: the slide stops, and the shop reopens on page 0.
+        Assert.True(Host.Click("MainUI(Clone)/BuyShoesBtn"));
+        Host.Click("BuyShowesUI(Clone)/RightBtn");
+        Assert.True(Host.Click("BuyItem(Clone)/Return"));
+        Wait("0.6");
+        Assert.True(Host.Click("MainUI(Clone)/BuyShoesBtn"));
+        At(0, -80);
     }
 
     [Fact]
@@ -239,6 +246,7 @@ public class BuyTests
         Assert.False(Shown("ResultUI(Clone)"));
         Assert.Equal(ProduceType.main, ProduceController.Instance.GetCurrentProduceType());
         Assert.Equal(ShoesOperationType.none, Mode);
+        Assert.Null(Shoes);
         Assert.True(Shown("MainUI(Clone)/BuyShoesBtn"));
     }
 
@@ -261,7 +269,12 @@ public class BuyTests
     public void NextLaserPutsIndexBackWhileColourUnfinished()
     {
         Buy(0);
+        // Switching tabs stops only the tab's own fill, not the top bar's fade.
+        bool faded = false;
+        UIManager.Instance.SendMessage(UIType.top, 2, null, 0.2f, 0f, 0f, (System.Action)(() => faded = true));
         Host.Click("Tabs/ScrawlBtn");
+        Wait("0.3");
+        Assert.True(faded);
         Assert.Equal(ShoesOperationType.Laser, Mode);
         Assert.Equal(1, GameTest.Get(Shoes, "currentLaserExectIndex"));
         GameTest.Set(Shoes, "currentLaserExectIndex", 2);
@@ -270,6 +283,49 @@ public class BuyTests
         Assert.True((bool)GameTest.Get(Shoes, "isLaserFinish"));
         Assert.Equal(ShoesOperationType.Color, Mode);
         Assert.True(On(Colour.colorPanel));
+    }
+
+    [Fact]
+    public void AResetUndoesAFinishedTaskAndColourCanEndTheShow()
+    {
+        Buy(0);
+        ToLaser();
+        Host.Click("Tabs/ColorBtn");
+        Wait("2.5");
+        ResetClears("ColorPanel", "2.5", "ShangSe", "ShangSe/ShoesBoard");
+        Host.Click("Tabs/ScrawlBtn");
+        Wait("1.2");
+        for (int i = 0; i < 2; i++) { Paint(); Next("1.2"); }
+        // The engraving is done but the colour is not: no end show, back to colour.
+        Assert.True(Shown("ColorShoesUI(Clone)"));
+        Assert.True(On(Colour.colorPanel));
+        Assert.Equal(ShoesOperationType.Color, Mode);
+        Wait("1.3");
+        ToLaser();
+        // Colour ends the show; a touch over the shoe during the tour, with the brush gone, is harmless.
+        Assert.False(Shown("ColorShoesUI(Clone)"));
+        Host.Run("drag 540 900 540 1000 0.5");
+        Assert.False(GameTest.Logged("[Exception]"));
+    }
+
+    [Fact]
+    public void LeavingMidTaskReturnsThePensAndStopsTheBlink()
+    {
+        Shop();
+        Host.Click("BuyShowesUI(Clone)/BuyBtn");
+        Wait("1.3");
+        GameObject pen = GameObject.Find("Bi(Clone)");
+        Assert.NotEqual(-1, Shoes.tintId);
+        ProduceController.Instance.SendMessage(ProduceType.buy, 10);
+        Assert.Null(Shoes);
+        Assert.Equal("ObjectPool", pen.transform.parent.name);
+        Wait("1.5");
+        Assert.False(GameTest.Logged("[Exception]"));
+        // Releasing every shoe twice hands none to the pool twice.
+        ShoesController.Instance.CreateShoes(Constr.shoesObject, null, 0);
+        ShoesController.Instance.Release();
+        ShoesController.Instance.Release();
+        Assert.NotSame(ClassManager.Instance.CreateScript<Shoes>(), ClassManager.Instance.CreateScript<Shoes>());
     }
 
     [Fact]

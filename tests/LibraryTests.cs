@@ -57,6 +57,14 @@ public class LibraryTests
         events.BroadCastEvents(none);
         Assert.Equal(2, calls.Count);
         Assert.False(events.CancleAllEvent(none));
+
+        // A listener that cancels itself while called costs the next one nothing.
+        long self = 0;
+        self = events.RegisterEvent(other, typeof(string), p => { calls.Add("self"); events.CancleOneEvent(other, self); });
+        events.RegisterEvent(other, typeof(string), p => calls.Add("next"));
+        events.BroadCastEvents(other);
+        events.BroadCastEvents(other);
+        Assert.Equal(new[] { "self", "next", "next" }, calls.GetRange(2, 3));
     }
 
     [Fact]

@@ -53,6 +53,19 @@ public class StartTests
     }
 
     [Fact]
+    public void NoRealNameCheckBeforeTheSdkIsUp()
+    {
+        Engine.Reset();
+        typeof(SDKInit).GetField("android", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Constr.isRealName = false;
+        GameTest.ClearLog();
+        new GameObject("SDKInit").AddComponent<SDKInit>();
+        GameTest.Step(2);
+        Assert.False(GameTest.Logged("[Exception]"));
+        Assert.False(Constr.isRealName);
+    }
+
+    [Fact]
     public void TopBarOpensSettingsAndFlashesItsMasks()
     {
         GameTest.EnterMain();
@@ -104,12 +117,23 @@ public class StartTests
     {
         GameTest.Boot();
         System.Threading.Thread worker = null;
-        ThreadManager.Instance.StartThread(ThreadType.none, (type, items) => { worker = System.Threading.Thread.CurrentThread; System.Threading.Thread.Sleep(5); }, true);
+        System.Threading.ManualResetEventSlim gate = new System.Threading.ManualResetEventSlim();
+        ThreadManager.Instance.StartThread(ThreadType.none, (type, items) => { worker = System.Threading.Thread.CurrentThread; gate.Wait(); }, true);
         Assert.Equal(1, ThreadManager.Instance.GetExectThreadCount());
         Assert.True(System.Threading.SpinWait.SpinUntil(() => worker != null, 5000));
         Assert.False(Host.Run("quit"));
         Assert.Equal(0, ThreadManager.Instance.GetExectThreadCount());
+        // A thread of the same type started while the old one is still in its call runs its function
+        // on its own worker only, and the old one ends when the call returns.
+        System.Threading.Thread other = null;
+        bool mixed = false;
+        ThreadManager.Instance.StartThread(ThreadType.none, (type, items) => { mixed |= System.Threading.Thread.CurrentThread == worker; other = System.Threading.Thread.CurrentThread; System.Threading.Thread.Sleep(1); }, true);
+        gate.Set();
         Assert.True(worker.Join(5000));
+        ThreadManager.Instance.StopThread(ThreadType.none);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => ThreadManager.Instance.GetExectThreadCount() == 0, 5000));
+        Assert.NotNull(other);
+        Assert.False(mixed);
     }
 
     [Fact]

@@ -102,6 +102,8 @@ public class WashTests
         Assert.Equal(1, Active("ShuiHua"));
         PartThenAll(100, 300, 0.3f);
         Assert.Equal(0, FoamRatio);
+        // An end countdown longer than the tour opens nothing before the tour ends.
+        GameObject.Find("ShoesWash(Clone)").GetComponentInChildren<ShoesCameraPath>().endShowPath.duringTimer = 20;
         Assert.True(Host.Click(Next));
         Assert.Null(GameObject.Find("UI/WashUI(Clone)"));
         Assert.Null(Gun);

@@ -36,7 +36,8 @@ namespace DG.Tweening
             }
         }
 
-        internal void Kill() { killed = true; DOTween.tweens.Remove(this); }
+        // Stops this tween without completing it.
+        public void Kill() { killed = true; DOTween.tweens.Remove(this); }
 
         internal void Step(float dt)
         {
@@ -63,14 +64,6 @@ namespace DG.Tweening
     {
         internal static readonly List<Tween> tweens = new List<Tween>();
         static DOTweenUpdater updater;
-
-        // Kills a tween, or every tween on a target; neither completes.
-        public static void Kill(object tweenOrTarget)
-        {
-            if (tweenOrTarget == null) return;
-            foreach (var t in tweens.ToArray())
-                if (t == tweenOrTarget || (object)t.target == tweenOrTarget) t.Kill();
-        }
 
         public static void KillAll()
         {
