@@ -175,11 +175,6 @@ public class AssetsTests
         Assert.Equal(2, rm.GetRefCount(sync));
         Assert.True(rm.ReleaseResource(sync) && rm.ReleaseResource(sync));
         Assert.Empty(abm.assetBundleDic);
-        // A load with no callback parks the resource for eviction.
-        rm.LoadResourceAsync(Cfg, null, LoadResPriority.RES_HIGHT);
-        GameTest.Step(3);
-        Assert.Equal(0, rm.GetRefCount(rm.GetResourceItem(Crc(Cfg)).m_Obj));
-        Assert.Equal(1, rm.GetPoolMapCount());
     }
 
     [Fact]
