@@ -175,19 +175,13 @@ public class ThreadManager : MonoSingleton<ThreadManager>
     {
         lock (threadDic)
         {
-            List<ThreadType> list = new List<ThreadType>();
-            foreach (var item in threadDic.Keys)
-            {
-                list.Add(item);
-            }
-            for (int i = 0; i < list.Count; i++)
+            foreach (ThreadItem item in threadDic.Values)
             {
                 // Each thread is told to stop after its current call; its item stays with the
                 // worker, which may still be running it, and is not recycled.
-                threadDic[list[i]].isStopExect = true;
+                item.isStopExect = true;
             }
             threadDic.Clear();
-            list.Clear();
         }
     }
 
