@@ -94,7 +94,7 @@ public class BuyShoesProduce : BaseProduce
             List<ShoesEndPath> paths = items[0] as List<ShoesEndPath>;
             ShoesShowEnd(paths, action, 0);
         }
-        else if (code == 10)
+        else if (code == (int)PlayProduceMessage.gameOver)
         {
             EndProduce();
         }

@@ -35,7 +35,7 @@ public class ChatProduce : BaseProduce
     public override void SendMessage(int code, Action action, params object[] items)
     {
         base.SendMessage(code, action, items);
-        if (code == 1)
+        if (code == (int)ChatProduceMessage.sendClickMessage)
         {
             StartTalk((int)items[0]);
         }

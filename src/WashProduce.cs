@@ -412,13 +412,13 @@ public class WashProduce : BaseProduce
     public override void SendMessage(int code, Action action, params object[] items)
     {
         base.SendMessage(code, action, items);
-        // Code 1 moves on one phase; code 10 leaves this step and hands the shoe object to the
+        // Code 1 moves on one phase; game over leaves this step and hands the shoe object to the
         // main step.
         if (code == 1)
         {
             SetNextWash();
         }
-        if (code == 10)
+        if (code == (int)PlayProduceMessage.gameOver)
         {
             UIManager.Instance.CloseWindow(UIType.result);
             ProduceController.Instance.SetProduce(ProduceType.main, shoesObject);
