@@ -157,7 +157,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
     // 释放资源包
     void UnLoadAssetBundle(string abName)
     {
-        ulong crc = (ulong)Crc32Cls.GetCRC32Str(abName);
+        ulong crc = Crc32Cls.GetCRC32Str(abName);
         AssetBundleItem assetBundleItem = null;
         if (assetBundleDic.TryGetValue(crc, out assetBundleItem))
         {

@@ -38,7 +38,7 @@ public class BuyShowesUI : Window
         List<ShoesMessage> messages = items[0] as List<ShoesMessage>;
         // Puts the slider one spacing left of numGrid, matching the page-0 position FanYe
         // computes.
-        buyShoesPanel.huaKuai.GetComponent<RectTransform>().anchoredPosition = new Vector2(buyShoesPanel.numGrid.GetComponent<RectTransform>().anchoredPosition.x - ((HorizontalOrVerticalLayoutGroup)buyShoesPanel.numGrid).spacing, 0);
+        buyShoesPanel.huaKuai.GetComponent<RectTransform>().anchoredPosition = new Vector2(buyShoesPanel.numGrid.GetComponent<RectTransform>().anchoredPosition.x - buyShoesPanel.numGrid.spacing, 0);
         ShowBuyShoes(messages);
     }
 
@@ -67,7 +67,7 @@ public class BuyShowesUI : Window
             });
             // One page step is item width plus layout spacing, e.g. 400 + 20 = 420 pixels; the
             // last item sets it.
-            spacing = item.GetComponent<RectTransform>().sizeDelta.x + ((HorizontalOrVerticalLayoutGroup)buyShoesPanel.grid.GetComponent<HorizontalLayoutGroup>()).spacing;
+            spacing = item.GetComponent<RectTransform>().sizeDelta.x + buyShoesPanel.grid.GetComponent<HorizontalLayoutGroup>().spacing;
             
             // Relies on selectIndex being 0 on entry, which OnClose and the reset below ensure.
             shoesDics.Add(selectIndex, temp);
@@ -109,12 +109,12 @@ public class BuyShowesUI : Window
         }
         tween = buyShoesPanel.grid.GetComponent<RectTransform>().DOAnchorPos(new Vector2(result, gridLocalPos.y), 0.5f);
 
-        Vector3 temp = (Vector3)buyShoesPanel.numGrid.GetComponent<RectTransform>().anchoredPosition;
+        Vector2 temp = buyShoesPanel.numGrid.GetComponent<RectTransform>().anchoredPosition;
         float spac = buyShoesPanel.numGrid.spacing;
-        float num = ((RectTransform)buyShoesPanel.numGrid.transform.GetChild(0)).sizeDelta.x;
+        float cellWidth = ((RectTransform)buyShoesPanel.numGrid.transform.GetChild(0)).sizeDelta.x;
         // Slider x is numGrid x minus spacing plus index times (cell width + spacing); the slider
         // tween is not killed first.
-        buyShoesPanel.huaKuai.GetComponent<RectTransform>().DOAnchorPos(new Vector2(temp.x - spac + currentIndex * (num + spac)  ,temp.y),0.5f);
+        buyShoesPanel.huaKuai.GetComponent<RectTransform>().DOAnchorPos(new Vector2(temp.x - spac + currentIndex * (cellWidth + spac)  ,temp.y),0.5f);
 
         selectIndex = currentIndex;
     }

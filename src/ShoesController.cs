@@ -8,7 +8,7 @@ public class ShoesController : Singleton<ShoesController>
 {
 	public void CreateShoes(GameObject shoesObject, Transform doubleParent, int id)
 	{
-		Shoes shoes = Singleton<ClassManager>.Instance.CreateScript<Shoes>(new object[0]);
+		Shoes shoes = Singleton<ClassManager>.Instance.CreateScript<Shoes>();
 		shoes.Init(shoesObject, doubleParent, id);
 		this.shoesList.Add(shoes);
 		// Earlier shoes stay in shoesList but no longer receive input or updates.

@@ -76,7 +76,7 @@ public class ThreadManager : MonoSingleton<ThreadManager>
         // One lock object per LockType below end. LockType.end has none, so it means no lock.
         for (int i = 0; i < (int)LockType.end; i++)
         {
-            lockDic.Add((LockType)System.Enum.ToObject(typeof(LockType), i), new UnityEngine.Object());
+            lockDic.Add((LockType)i, new UnityEngine.Object());
         }
     }
     /// <summary>
