@@ -217,7 +217,7 @@ public class ChatUI : Window
         }
 
         // Deferred so the layout rebuilds before scrolling to the bottom.
-        MonoSingleton<CountDownManager>.Instance.AddCountEvent(0.01f, null, (int id, object items, object item5, object item4) => {
+        MonoSingleton<CountDownManager>.Instance.AddCountEvent(0.01f, null, (int countId, object param1, object param2, object param3) => {
             panel.scroll.normalizedPosition = Vector2.zero;
         });
     }

@@ -10,7 +10,7 @@ public class ColorShoesUI : Window
 
     private int moshi;
     private ColorShoesPanel panel;
-    private Tween changeId;
+    private Tween changeTween;
     public override void OnAwake()
     {
         base.OnAwake();
@@ -142,12 +142,12 @@ public class ColorShoesUI : Window
                 panel.typeProcess.fillOrigin = 1;
                 panel.typeProcess.fillAmount = 0;
 
-                if (changeId != null)
+                if (changeTween != null)
                 {
-                    changeId.Kill();
-                    changeId = null;
+                    changeTween.Kill();
+                    changeTween = null;
                 }
-                changeId = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(()=> {
+                changeTween = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(()=> {
                     panel.yanseFinish.SetActive(true);
                 });
 
@@ -169,12 +169,12 @@ public class ColorShoesUI : Window
                 panel.typeProcess.fillOrigin = 0;
                 panel.typeProcess.fillAmount = 0;
 
-                if (changeId != null)
+                if (changeTween != null)
                 {
-                    changeId.Kill();
-                    changeId = null;
+                    changeTween.Kill();
+                    changeTween = null;
                 }
-                changeId = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(() => {
+                changeTween = panel.typeProcess.DOFillAmount(1, 0.5f).OnComplete(() => {
                     panel.zhuangShiFinish.SetActive(true);
                 });
 
@@ -201,10 +201,10 @@ public class ColorShoesUI : Window
     public override void OnClose()
     {
         base.OnClose();
-        if (changeId != null)
+        if (changeTween != null)
         {
-            changeId.Kill();
-            changeId = null;
+            changeTween.Kill();
+            changeTween = null;
         }
     }
 }

@@ -20,7 +20,7 @@ public class PersonFollowCamera :BaseCamera
     private float _cinemachineTargetYaw;
     private float _cinemachineTargetPitch;
     private float _threshold = 0.01f;
-    private Tween animId;
+    private Tween animTween;
 
     public PersonFollowCamera(CameraTag cameraTag, CameraType cameraType, CinemachineVirtualCamera virtualCamera, Transform cinemachineCameraTarget,float topClamp,float bottomClamp) :base(cameraTag, cameraType, virtualCamera)
     {
@@ -72,23 +72,23 @@ public class PersonFollowCamera :BaseCamera
     public Tween SetAnimCameraRotate(Vector2 targetEuler, float distacne,float timer,bool isNi,Action endAction)
     {
         if (cinemachineCameraTarget == null)
-            return animId;
-        if(animId!=null)
-        animId.Kill();
+            return animTween;
+        if(animTween!=null)
+        animTween.Kill();
         //  角度转化   0 ~ 360角度
         float targetPitch = targetEuler.x < 0 ? 360f + targetEuler.x : targetEuler.x;
         float targetYaw = targetEuler.y < 0 ? 360f + targetEuler.y : targetEuler.y;
         float pitchCha = (targetPitch - _cinemachineTargetPitch) / timer;
         float yawCha = (targetYaw - _cinemachineTargetYaw) / timer;
         float distanceCha = (distacne - CameraDistance) / timer;
-        animId = cinemachineCameraTarget.transform.DORotate(new Vector3(targetEuler.x, targetEuler.y, 0), timer).OnUpdate(() =>
+        animTween = cinemachineCameraTarget.transform.DORotate(new Vector3(targetEuler.x, targetEuler.y, 0), timer).OnUpdate(() =>
         {
             _cinemachineTargetYaw += yawCha * Time.deltaTime * (isNi?-1:1);
             _cinemachineTargetPitch += pitchCha * Time.deltaTime ;
             CameraDistance += distanceCha * Time.deltaTime;
         })
-        .OnComplete(()=> { endAction(); animId = null; });
-        return animId;
+        .OnComplete(()=> { endAction(); animTween = null; });
+        return animTween;
     }
 
     /// <summary>

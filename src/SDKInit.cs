@@ -21,11 +21,11 @@ public class SDKInit : MonoSingleton<SDKInit>
     }
 
 
-    private void FailCallBack(int arg1, string arg2)
+    private void FailCallBack(int code, string msg)
     {
         Debug.Log("初始化SDK失败");
-        Debug.Log(arg1);
-        Debug.Log(arg2);
+        Debug.Log(code);
+        Debug.Log(msg);
     }
 
     private static void InitSuccess(LGInitSuccessInfo lgInitSuccessInfo)

@@ -50,12 +50,9 @@ public class Shoes : BaseClass
 	{
 		this.tintObject = shoesObject.transform.Find("Operation/Tint").gameObject;
 		this.tintObject.SetActive(false);
-		ShoesColor value = new ShoesColor(ShoesPart.shoesHead, shoesObject.transform.Find("Operation/ShangSe/ShoesHead").GetComponent<P3dChannelCounter>());
-		this.shoesColorDic.Add(ShoesPart.shoesHead, value);
-		ShoesColor value2 = new ShoesColor(ShoesPart.shoesBoard, shoesObject.transform.Find("Operation/ShangSe/ShoesBoard").GetComponent<P3dChannelCounter>());
-		this.shoesColorDic.Add(ShoesPart.shoesBoard, value2);
-		ShoesColor value3 = new ShoesColor(ShoesPart.shoesWei, shoesObject.transform.Find("Operation/ShangSe/ShoesWei").GetComponent<P3dChannelCounter>());
-		this.shoesColorDic.Add(ShoesPart.shoesWei, value3);
+		this.shoesColorDic.Add(ShoesPart.shoesHead, new ShoesColor(ShoesPart.shoesHead, shoesObject.transform.Find("Operation/ShangSe/ShoesHead").GetComponent<P3dChannelCounter>()));
+		this.shoesColorDic.Add(ShoesPart.shoesBoard, new ShoesColor(ShoesPart.shoesBoard, shoesObject.transform.Find("Operation/ShangSe/ShoesBoard").GetComponent<P3dChannelCounter>()));
+		this.shoesColorDic.Add(ShoesPart.shoesWei, new ShoesColor(ShoesPart.shoesWei, shoesObject.transform.Find("Operation/ShangSe/ShoesWei").GetComponent<P3dChannelCounter>()));
 	}
 
 	public void InitLaser()
@@ -63,8 +60,7 @@ public class Shoes : BaseClass
 		// Only the first laser's id seeds the start of the chain; after that, order comes from
 		// each entry's nextId, not list order.
 		this.laserDic.Clear();
-		Transform transform = this.operationObjectDic[ShoesOperationType.Laser].transform;
-		this.shoesMono = transform.GetComponent<ShoesMono>();
+		this.shoesMono = this.operationObjectDic[ShoesOperationType.Laser].GetComponent<ShoesMono>();
 		for (int i = 0; i < this.shoesMono.laserTexs.Count; i++)
 		{
 			ShoesLaser laser = this.shoesMono.laserTexs[i];
@@ -95,43 +91,43 @@ public class Shoes : BaseClass
 			Vector3 mousePos = MonoSingleton<InputController>.Instance.GetMousePos(2f);
 			Ray ray = new Ray(Camera.main.transform.position, mousePos - Camera.main.transform.position);
 			RaycastHit raycastHit;
-			Transform transform = this.JiGuangBi.transform.Find("Pos");
-			bool flag = MonoSingleton<InputController>.Instance.IsMouseOver();
-			if (flag)
+			Transform pos = this.JiGuangBi.transform.Find("Pos");
+			bool isMouseOver = MonoSingleton<InputController>.Instance.IsMouseOver();
+			if (isMouseOver)
 			{
-				transform.Find("Laser").gameObject.SetActive(true);
+				pos.Find("Laser").gameObject.SetActive(true);
 			}
 			else
 			{
-				transform.Find("Laser").gameObject.SetActive(false);
+				pos.Find("Laser").gameObject.SetActive(false);
 			}
 			// The laser tip sits on the hit surface; with no hit within 100 units it floats at the
 			// cursor point and emits nothing.
 			if (Physics.Raycast(ray, out raycastHit, 100f))
 			{
-				transform.position = raycastHit.point;
-				if (flag)
+				pos.position = raycastHit.point;
+				if (isMouseOver)
 				{
-					transform.GetComponentInChildren<ParticleSystem>().Play();
+					pos.GetComponentInChildren<ParticleSystem>().Play();
 				}
 				else
 				{
-					transform.GetComponentInChildren<ParticleSystem>().Stop();
+					pos.GetComponentInChildren<ParticleSystem>().Stop();
 				}
 			}
 			else
 			{
-				transform.position = mousePos;
-				transform.GetComponentInChildren<ParticleSystem>().Stop();
+				pos.position = mousePos;
+				pos.GetComponentInChildren<ParticleSystem>().Stop();
 			}
 		}
 		if (this.bi != null)
 		{
-			Vector3 mousePos2 = MonoSingleton<InputController>.Instance.GetMousePos(1f);
+			Vector3 brushPos = MonoSingleton<InputController>.Instance.GetMousePos(1f);
 			// A zero vector is treated as "no position", leaving the brush where it was.
-			if (mousePos2 != Vector3.zero)
+			if (brushPos != Vector3.zero)
 			{
-				this.bi.transform.position = mousePos2;
+				this.bi.transform.position = brushPos;
 			}
 			this.bi.transform.forward = Camera.main.transform.forward;
 		}
@@ -190,10 +186,10 @@ public class Shoes : BaseClass
 
 	private void SetGroup(GameObject parent, P3dGroup group)
 	{
-		P3dPaintableTexture[] componentsInChildren = parent.GetComponentsInChildren<P3dPaintableTexture>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		P3dPaintableTexture[] textures = parent.GetComponentsInChildren<P3dPaintableTexture>();
+		for (int i = 0; i < textures.Length; i++)
 		{
-			componentsInChildren[i].Group = group;
+			textures[i].Group = group;
 		}
 	}
 
@@ -246,7 +242,7 @@ public class Shoes : BaseClass
 		this.tintObject.SetActive(false);
 		// Tint is passed as the completion callback, so the part's mask starts blinking once the
 		// camera move ends.
-		MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 6, new Action(this.Tint), new object[]
+		MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 6, this.Tint, new object[]
 		{
 			(Vector2)this.cameraPath.rootEuler,
 			this.cameraPath.distance,
@@ -332,15 +328,15 @@ public class Shoes : BaseClass
 			if (Physics.Raycast(ray, out raycastHit, 100f))
 			{
 				Debug.Log("射线检测到");
-				GameObject gameObject = MonoSingleton<ObjectManager>.Instance.InstantiateObject(Constr.particlePath + "MoShui.prefab", null, true);
-				gameObject.transform.position = raycastHit.point;
+				GameObject moShui = MonoSingleton<ObjectManager>.Instance.InstantiateObject(Constr.particlePath + "MoShui.prefab", null, true);
+				moShui.transform.position = raycastHit.point;
 				// This reads the brush's colour, so bi was checked above.
-				gameObject.GetComponent<ParticleSystem>().startColor = this.bi.transform.Find("Bi/Tou").GetComponent<MeshRenderer>().material.GetColor("_Color");
+				moShui.GetComponent<ParticleSystem>().startColor = this.bi.transform.Find("Bi/Tou").GetComponent<MeshRenderer>().material.GetColor("_Color");
 				// Each splash is released after one second; one is spawned every frame the pointer
 				// is over the shoe and the ray hits.
 				MonoSingleton<CountDownManager>.Instance.AddCountEvent(1f, null, delegate(int countId, object param1, object param2, object param3)
 				{
-					MonoSingleton<ObjectManager>.Instance.ReleaseObject(gameObject, false, false);
+					MonoSingleton<ObjectManager>.Instance.ReleaseObject(moShui, false, false);
 				}, null, null, null);
 			}
 		}
@@ -449,7 +445,7 @@ public class Shoes : BaseClass
 
 	public void SetNextShoesLaser()
 	{
-		int num = this.currentLaserExectIndex;
+		int lastLaserIndex = this.currentLaserExectIndex;
 		// Stepping follows nextId; setting nextId to -1 on the last pattern ends the chain.
 		this.currentLaserExectIndex = this.laserDic[this.currentLaserExectIndex].nextId;
 		if (!this.SetLaserPart())
@@ -462,7 +458,7 @@ public class Shoes : BaseClass
 				});
 				// Restores the previous pattern so the user stays on the final engraving until
 				// colour is also done.
-				this.currentLaserExectIndex = num;
+				this.currentLaserExectIndex = lastLaserIndex;
 			}
 			else
 			{
@@ -473,9 +469,9 @@ public class Shoes : BaseClass
 
 	public void ResetLaser()
 	{
-		GameObject gameObject = this.operationObjectDic[ShoesOperationType.Laser];
-		gameObject.GetComponent<P3dPaintableTexture>().Clear();
-		MonoSingleton<ObjectManager>.Instance.ReleaseObject(gameObject, true, false);
+		GameObject laser = this.operationObjectDic[ShoesOperationType.Laser];
+		laser.GetComponent<P3dPaintableTexture>().Clear();
+		MonoSingleton<ObjectManager>.Instance.ReleaseObject(laser, true, false);
 		foreach (ShoesLaser shoesLaser in this.laserDic.Values)
 		{
 			shoesLaser.counter.enabled = false;
@@ -512,7 +508,7 @@ public class Shoes : BaseClass
 			GameObject newShoes = MonoSingleton<ObjectManager>.Instance.InstantiateObject(Constr.shoesPath + "ShowsChange.prefab", null, true);
 			newShoes.transform.position = Vector3.one * 200f;
 			this.endPaths = newShoes.transform.Find("Dolly").GetComponent<ShoesShow>().paths;
-			MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 8, new Action(this.SuccessShan), new object[]
+			MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 8, this.SuccessShan, new object[]
 			{
 				this.endPaths
 			});
@@ -528,7 +524,7 @@ public class Shoes : BaseClass
 			}, null, null, null);
 			return;
 		}
-		MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 8, new Action(this.SuccessShan), new object[]
+		MonoSingleton<ProduceController>.Instance.SendMessage(ProduceType.buy, 8, this.SuccessShan, new object[]
 		{
 			this.endPaths
 		});

@@ -68,8 +68,8 @@ public class WashProduce : BaseProduce
         {
             return;
         }
-        PersonFollowCamera js;
-        if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out js))
+        PersonFollowCamera personFollowCamera;
+        if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out personFollowCamera))
         {
             return;
         }
@@ -84,7 +84,7 @@ public class WashProduce : BaseProduce
         {
             dis = -Time.deltaTime * 10;
         }
-        js.CameraDistance = Mathf.Clamp(js.CameraDistance + dis, 7, 25);
+        personFollowCamera.CameraDistance = Mathf.Clamp(personFollowCamera.CameraDistance + dis, 7, 25);
         Vector2 mouseV2 = InputController.Instance.GetMousePosVector2();
         if (mouseV2 == Vector2.zero)
         {
@@ -96,7 +96,7 @@ public class WashProduce : BaseProduce
         // at 350 pixels the strength is (350 - 200) / 3 = 50, the upper limit.
         float scale = Vector3.Distance(mouseV2, new Vector2(Screen.width / 2f, Screen.height / 2f));
         scale = (scale - 200) / 3;
-        js.SetFollowCameraRotate(new Vector2(-x, y).normalized, Mathf.Clamp(scale, 0, 50));
+        personFollowCamera.SetFollowCameraRotate(new Vector2(-x, y).normalized, Mathf.Clamp(scale, 0, 50));
     }
 
     //相机对准
@@ -118,13 +118,13 @@ public class WashProduce : BaseProduce
     //相机动画
     public void CameraAnim(Vector2 euler, float distance, float time, Action endAction)
     {
-        PersonFollowCamera js;
-        if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out js))
+        PersonFollowCamera personFollowCamera;
+        if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out personFollowCamera))
         {
             return;
         }
         isAim = true;
-        js.SetAnimCameraRotate(euler, distance, time, false, delegate
+        personFollowCamera.SetAnimCameraRotate(euler, distance, time, false, delegate
         {
             if (endAction != null)
             {
@@ -160,15 +160,15 @@ public class WashProduce : BaseProduce
         tuiSe.Group = 10;
         shoesPath = shoesObject.GetComponentInChildren<ShoesCameraPath>();
         shoesObject.transform.Find("CameraRoot").eulerAngles = shoesPath.startShowPath.startEuler;
-        PersonFollowCamera js;
-        CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out js);
-        if (js == null)
+        PersonFollowCamera personFollowCamera;
+        CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out personFollowCamera);
+        if (personFollowCamera == null)
         {
             Debug.Log("未加载到虚拟相机");
             return;
         }
-        js.SetFollow(shoesObject.transform.Find("CameraRoot"));
-        js.CameraDistance = shoesPath.startShowPath.startDistance;
+        personFollowCamera.SetFollow(shoesObject.transform.Find("CameraRoot"));
+        personFollowCamera.CameraDistance = shoesPath.startShowPath.startDistance;
         CameraController.Instance.SetCameraActive(CameraTag.personal);
         PaintController.Instance.SetPaintActive(false, false, false);
         PaintController.Instance.SetParticleColor(0, Color.white);
@@ -304,9 +304,9 @@ public class WashProduce : BaseProduce
             // Starts the countdown that CameraAim checks each frame; it runs alongside the dolly
             // tour, whose end callback also opens the result window.
             showTimer = shoesPath.endShowPath.duringTimer;
-            PersonFollowCamera js;
+            PersonFollowCamera personFollowCamera;
             ObjectManager.Instance.ReleaseObject(biShua);
-            if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out js))
+            if (!CameraController.Instance.GetFollowCameraMessage(CameraTag.personal, out personFollowCamera))
             {
                 return;
             }
